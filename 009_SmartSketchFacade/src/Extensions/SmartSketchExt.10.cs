@@ -1,0 +1,6 @@
+namespace SmartSketchFacade.Extensions
+{
+    internal static partial class SmartSketchExt
+    {
+    }
+}

@@ -1,0 +1,51 @@
+using RALROVO.PIDLinker.Common.GraphicElements;
+using SmartSketchFacade.Objects;
+using System;
+using System.CodeDom;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SmartSketchFacade.Extensions
+{
+	static partial class SmartSketchExt
+	{
+		/// <summary>
+		/// Builds one full-circle GraphicEllipse from a dynamic circle object and appends it to
+		/// coll; any missing member on obj fails at run time.
+		/// </summary>
+		internal static void AddToCircle2DList(dynamic obj, List<GraphicEllipse> coll)
+		{
+			Logger.LogLevel = _logLevel;
+			double dX = 0;
+			double dY = 0;
+			obj.GetCenterPoint(ref dX, ref dY);
+			var radX = obj.Radius;
+			var radY = obj.Radius;
+			// A full sweep of 2π marks a closed circle.
+			double angle = 2 * Math.PI;
+			GraphicEllipse obj_c = new GraphicEllipse(dX, dY, radY, radX, angle);
+			for (int i = 0; i < obj.AttributeSets.Count; i++)
+			{
+				// AttributeSets and their items are indexed from 1, so loop counters are offset by
+				// one.
+				for (int j = 0; j < obj.AttributeSets[i + 1].Count; j++)
+				{
+					var att = obj.AttributeSets[i + 1][j + 1];
+					if (!ExcludeAttrs.Contains(((string)att.Name)))
+					{
+						// Spaces in attribute names become underscores.
+						obj_c.Add(att.Name.Replace(' ', '_'), (att.Value.ToString()));
+					}
+				}
+			}
+			var _visible = obj.Visible;
+			var _lweight = obj.ZOrder;
+			var _thickness = obj.LinearStyle.Width;
+			obj_c.Add("Visible", _visible.ToString());
+			obj_c.Add("ZOrder", _lweight.ToString());
+			obj_c.Width = _thickness;
+			obj_c.Color = ((ColorConstants)(int)obj.LinearStyle.Color).ToSysDrawingColor();
+			coll.Add(obj_c);
+		}
+	}
+}
