@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RALROVO.PIDLinker.Common.GraphicElements;
 using RALROVO.PIDLinker.Common.Interfaces;
 using RALROVO.PIDLinker.Common.Types;
-using SmartSketchFacade.SmartSketch;
 
 namespace SmartSketchFacade
 {
@@ -12,7 +11,7 @@ namespace SmartSketchFacade
         /// <summary>
         /// Kept as object so that all access to the sheet stays late-bound.
         /// </summary>
-        internal  readonly object SmartSketchSheet;
+        internal  readonly dynamic SmartSketchSheet;
         public double SheetWidth { get; }
         public double SheetHeight { get; }
         public string SheetName { get; }

@@ -3,11 +3,8 @@ using System.Linq;
 using RALROVO.PIDLinker.Common;
 using RALROVO.PIDLinker.Common.Helpers;
 using RALROVO.PIDLinker.Common.GraphicElements;
-using RALROVO.PIDLinker.Common.SmartSketchDrw;
 using RALROVO.PIDLinker.Common.Interfaces;
-using SmartSketchFacade.Controllers;
 using SmartSketchFacade.Extensions;
-using static RALROVO.PIDLinker.Common.PropertyEnums;
 using Objects = SmartSketchFacade.Objects;
 
 namespace SmartSketchFacade

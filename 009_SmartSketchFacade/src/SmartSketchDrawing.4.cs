@@ -28,7 +28,7 @@ namespace SmartSketchFacade
             {
                 // Status is sent before the object is read, so with 40 objects the messages report
                 // 1 of 40 through 40 of 40.
-                OnSendStatus(this, null, string.Format(_processedMessage, i, nr));
+                OnSendStatus(null, string.Format(_processedMessage, i, nr));
                 // The dynamic Type value is cast to ObjectType; a value with no named member still
                 // lands in the default branch.
                 ObjectType type = (ObjectType)objects[i].Type;

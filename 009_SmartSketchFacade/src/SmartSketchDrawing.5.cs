@@ -4,7 +4,6 @@ using RALROVO.PIDLinker.Common;
 using RALROVO.PIDLinker.Common.GraphicElements;
 using SmartSketchFacade.Extensions;
 using SmartSketchFacade.Objects;
-using SmartSketchApi = SmartSketchFacade.SmartSketchInterfaces;
 using RALROVO.PIDLinker.Common.Interfaces;
 
 namespace SmartSketchFacade

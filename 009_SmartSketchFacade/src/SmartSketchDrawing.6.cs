@@ -3,7 +3,6 @@ using RALROVO.PIDLinker.Common.GraphicElements;
 using RALROVO.PIDLinker.Common.Helpers;
 using RALROVO.PIDLinker.Common.Interfaces;
 using NLog;
-using SmartSketchFacade.Classes;
 using SmartSketchFacade.Extensions;
 using SmartSketchFacade.Objects;
 using System;
@@ -12,7 +11,7 @@ namespace SmartSketchFacade
 {
     public partial class SmartSketchDrawing: ISmartSketchDrawing
     {
-        private static readonly Helpers.LoggerExtended Logger = (Helpers.LoggerExtended)LogManager.GetCurrentClassLogger(typeof(Helpers.LoggerExtended));
+        private static readonly LoggerExtended Logger = (LoggerExtended)LogManager.GetCurrentClassLogger(typeof(LoggerExtended));
 
         internal bool ReadSpiDrawingInfo(GraphicList sheet)
         {

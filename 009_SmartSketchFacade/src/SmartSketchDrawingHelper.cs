@@ -15,7 +15,7 @@ namespace SmartSketchFacade
     {
         private static readonly LoggerExtended Logger = (LoggerExtended)LogManager.GetCurrentClassLogger(typeof(LoggerExtended));
         
-        private static readonly List<string> ExcludeAttrs = new List<string>
+        internal static readonly List<string> ExcludeAttrs = new List<string>
         {
             "ProjectNumber",
             "DrawingNo",
@@ -67,7 +67,7 @@ namespace SmartSketchFacade
                                 break;
                             }
                             var line2D = new Objects.Line2D(line2DObj);
-                            sheet.GraphicConnectors.Add(line2D);
+                            sheet.GraphicConnectors.Add((GraphicLine)line2D);
                             break;
                     case ObjectType.igEllipse2d:
                         Logger.TreeTrace($"smartSymbol2D graphic {i} is ellipse2D");

@@ -1,8 +1,6 @@
 using RALROVO.PIDLinker.Common;
-using RALROVO.PIDLinker.Common.DataExchange;
 using RALROVO.PIDLinker.Common.GraphicElements;
 using RALROVO.PIDLinker.Common.Helpers;
-using MicroStationDGN = RALROVO.PIDLinker.Common.DataExchange.MicroStationDGN;
 
 using System;
 using System.Collections.Generic;

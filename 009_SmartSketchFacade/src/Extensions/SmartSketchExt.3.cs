@@ -1,7 +1,5 @@
 using RALROVO.PIDLinker.Common.GraphicElements;
 using RALROVO.PIDLinker.Common.Helpers;
-using RALROVO.PIDLinker.Common.IntPlantPID;
-using RALROVO.PIDLinker.Common.LaunchParameters;
 using SmartSketchFacade.Objects;
 using System;
 using System.Collections.Concurrent;
