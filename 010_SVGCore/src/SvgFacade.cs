@@ -128,7 +128,7 @@ namespace SVGCore
 
                 // Centred text is anchored at the middle of the border box, half its width to the
                 // right of the left edge.
-                if (graphicText.HorizontalJustification == HorizontalJustificationType.Center)
+                if (graphicText.HorizontalJustification == HorizontalJustificationType.HorizontalTextCenter)
                 {
                     xmin += (float)graphicText.BorderWidth * 1000 / 2;
                     text.TextAnchor = SvgTextAnchor.Middle;
@@ -500,7 +500,7 @@ namespace SVGCore
                     continue;
 
                 // Условие ниже: назначение текста формируемого в sXML и выводимого на печать черным цветом
-                if (_smartSketch.DrawType == GraphicType.Печать && t.Color == Color.White)
+                if (_smartSketch.DrawType == GraphicType.PID && t.Color == Color.White)
                     t.Color = Color.Black;
 
                 SvgGroup textGroup = new SvgGroup();
@@ -541,7 +541,7 @@ namespace SVGCore
             foreach (GraphicLine l in list.GraphicConnectors)
             {
                 // Условие ниже: назначение линии формируемой в sXML и выводимого на печать черным цветом
-                if (_smartSketch.DrawType == GraphicType.Печать && l.Color == Color.White)
+                if (_smartSketch.DrawType == GraphicType.PID && l.Color == Color.White)
                     l.Color = Color.Black;
 
                 SvgGroup lineGroup = new SvgGroup();

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 
-namespace RALROVO.PIDLinker.PIDAndXMLCore.Common
+namespace RALROVO.PIDLinker.BaseCore.Common
 {
 	/// <summary>
 	/// Use in a using block; disposing restores whatever cursor override was active before,
