@@ -111,7 +111,7 @@ namespace RALROVO.HandoverLinker
             try
             {
                 Logger.Info("Start create pid xml's");
-                DirectoryInfo pidDir = new DirectoryInfo(Path.Combine(Solution.Dir, Constants.DrawingBasePathDictionary[GraphicType.Svg]));
+                DirectoryInfo pidDir = new DirectoryInfo(Path.Combine(Solution.Dir, Constants.DrawingBasePathDictionary[GraphicType.PID]));
                 if (Solution.Data == null)
                     Solution.ReadSolutionFromXml();
                 CreatePidXmlsFromDir(pidDir);

@@ -142,7 +142,7 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 			OnRemoveSvgCanvas(canvas);
 		}
 
-		protected internal bool ExistsDrawingCanvas(string fileName, int listNumber)
+		protected internal bool ExistsDrawingCanvas(string fileName, int listNumber = 0)
 		{
 			Logger.Trace("Try to find opened schema {0}, list {1}", fileName, listNumber);
 			var exists = _drawingCanvases.Any(x => x.FileName == fileName && x.ListNumber == listNumber);

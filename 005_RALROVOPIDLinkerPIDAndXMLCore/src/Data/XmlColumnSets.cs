@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data.ColumnSetObjects;
 using RALROVO.PIDLinker.PIDAndXMLCore.Interfaces;
-using RALROVO.PIDLinker.PIDAndXMLCore.SchemaDataModels;
 using RALROVO.PIDLinker.PIDAndXMLCore.Serializable;
 using System.Windows.Controls;
 

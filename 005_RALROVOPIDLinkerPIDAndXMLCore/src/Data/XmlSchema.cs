@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Xml.Serialization;
+using Attribute = RALROVO.PIDLinker.PIDAndXMLCore.Data.SchemaObjects.Attribute;
 
 namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using System.Windows.Shapes;
+using RALROVO.PIDLinker.BaseCore.Common;
 using RALROVO.PIDLinker.BaseCore.CustomControls;
 using RALROVO.PIDLinker.BaseCore.PIDAndXML;
 using RALROVO.PIDLinker.Common;

@@ -42,7 +42,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 					return _fullPath;
 
 				if (Parent == null)
-					_fullPath = Path.Combine(Data.Solution.Dir, Constants.DrawingBasePathDictionary[GraphicType.Plant]);
+					_fullPath = Path.Combine(Data.Solution.Dir, Constants.DrawingBasePathDictionary[GraphicType.PID]);
 				else
 					_fullPath = Path.Combine(Parent.FullPath, Name.Trim());
 

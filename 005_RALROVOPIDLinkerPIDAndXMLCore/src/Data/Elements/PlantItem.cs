@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Xml.Serialization;
+using RALROVO.PIDLinker.Common.Interfaces;
+using RALROVO.PIDLinker.PIDAndXMLCore.Interfaces;
+using RALROVO.PIDLinker.PIDAndXMLCore.Serializable;
+
+using Brush = System.Windows.Media.Brush;
+
+namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
+{
+	/// <summary>
+	/// Common base of the plant data objects: the model item id and the fields of its T_PlantItem row.
+	/// </summary>
+	[Serializable]
+	public abstract class PlantItem : IGraphicObjectWithSP_ID
+	{
+		private static readonly string EntityName = "T_PlantItem";
+
+		[XmlAttribute]
+		public string SP_ID { get; set; }
+
+		[XmlElement("PlantItemAttributes")]
+		public FieldsDictionary PlantItemFields;
+
+		public static void GetEntityName(List<string> ens)
+		{
+			ens.Add(EntityName);
+		}
+
+		protected PlantItem() { }
+
+		protected PlantItem(IXmlData data, string spId, List<Dictionary<string, string>> plantItems)
+		{
+			SP_ID = spId;
+			PlantItemFields = new FieldsDictionary();
+			// Empty or null values are dropped, as for the other field groups.
+			var plantItem = plantItems.FirstOrDefault(x => x["sp_id"] == spId);
+			if (plantItem != null)
+				foreach (var x in plantItem)
+					if (!string.IsNullOrEmpty(x.Value))
+						PlantItemFields.Add(x.Key, x.Value);
+		}
+
+		public virtual void InitDataTableRow(DataTable dt, DataRow dr, XmlSolution sol)
+		{
+			WriteFields(dt, dr, sol, PlantItemFields);
+		}
+
+		/// <summary>
+		/// Writes each field into the column of the same name, ignoring case; fields without a column are
+		/// skipped.
+		/// </summary>
+		protected static void WriteFields(DataTable dt, DataRow dr, XmlSolution sol, FieldsDictionary fields)
+		{
+			if (fields == null)
+				return;
+			foreach (var field in fields)
+				if (ContainsCaseInsensitive(dt.Columns, field.Key, out var column))
+					dr[column] = sol.Schema.GetCorrectValue(new KeyValuePair<string, string>(column, field.Value));
+		}
+
+		protected static bool ContainsCaseInsensitive(DataColumnCollection columns, string name, out string column)
+		{
+			column = columns.Cast<DataColumn>()
+				.Select(x => x.ColumnName)
+				.FirstOrDefault(x => string.Equals(x, name, StringComparison.OrdinalIgnoreCase));
+			return column != null;
+		}
+
+		#region IGraphicObjectWithSP_ID
+
+		[XmlIgnore]
+		public string this[string key]
+		{
+			get => PlantItemFields[key];
+			set => PlantItemFields[key] = value;
+		}
+
+		[XmlIgnore]
+		public Brush Stroke { get; set; }
+
+		[XmlIgnore]
+		public int ZOrder => 0;
+
+		public bool ContainsKey(string key) => PlantItemFields != null && PlantItemFields.ContainsKey(key);
+
+		[XmlIgnore]
+		public float PositionX { get; set; }
+
+		[XmlIgnore]
+		public float PositionY { get; set; }
+
+		#endregion
+	}
+}
