@@ -10,7 +10,7 @@ using System.Windows.Media;
 using MahApps.Metro.Controls.Dialogs;
 using RALROVO.HandoverLinker;
 using RALROVO.PIDLinker.PIDAndXML.Common;
-using RALROVO.PIDLinker.PIDAndXML.Contexts;
+using RALROVO.PIDLinker.BaseCore.Common;
 using RALROVO.PIDLinker.Common.Types;
 using RALROVO.PIDLinker.BaseCore.CustomControls;
 using RALROVO.PIDLinker.BaseCore.PIDAndXML;
@@ -1086,6 +1086,23 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 			Panel.SetZIndex(can, _graphicDrawingsMaxZOrder++);
 			Logger.Trace("Set adding canvas as activeCanvas");
 			Sol.ActiveCanvas = can;
+		}
+		/// <summary>
+		/// Same rule as SchemaViewOnlyRemoveSvgCanvas, on this page's canvas and counter.
+		/// </summary>
+		private void VisualizerRemoveSvgCanvas(SvgCanvasBase can)
+		{
+			Logger.Trace("Get canvas ZIndex");
+			if (Panel.GetZIndex(can) == _graphicDrawingsMaxZOrder)
+			{
+				Logger.Trace("Canvas ZIndex = maximum ZIdnex. ZIndex--");
+				_graphicDrawingsMaxZOrder--;
+			}
+			Logger.Trace("Perform remove canvas in BackgroundCanvas");
+			MWindow.VizualizerDataPage.BackgroundCanvas.Children.Remove(can);
+			var childrenCount = MWindow.VizualizerDataPage.BackgroundCanvas.Children.Count;
+			if (childrenCount > 0)
+				Sol.ActiveCanvas = MWindow.VizualizerDataPage.BackgroundCanvas.Children[childrenCount - 1] as SvgCanvasBase;
 		}
 		private void Sol_DataGridPipeRunShow()
 		{
