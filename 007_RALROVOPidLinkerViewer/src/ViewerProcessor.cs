@@ -129,7 +129,7 @@ namespace RALROVO.PidLinker.Viewer
             {
                 NamedPipeClient.PushMessage(new PipeContainer()
                 {
-                    Command = Commands.SelectSpid,
+                    Command = Commands.Show,
                     Arguments = new List<string>(selectedIds)
                 });
             }
@@ -148,16 +148,16 @@ namespace RALROVO.PidLinker.Viewer
         {
             switch (message.Command)
             {
-                case Commands.OpenSchema:
+                case Commands.Load:
                     OpenSchema(message.Arguments[0]);
                     break;
-                case Commands.SelectSpid:
+                case Commands.Show:
                     SelectElements(message.Arguments.ToArray());
                     break;
-                case Commands.Close:
+                case Commands.Unload:
                     CloseSchema();
                     break;
-                case Commands.FitCanvasOrElements:
+                case Commands.Fit:
                     FitCanvasOrElements();
                     break;
                 default:
