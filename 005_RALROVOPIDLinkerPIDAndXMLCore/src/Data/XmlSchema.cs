@@ -136,8 +136,9 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
         public string GetCorrectValue(KeyValuePair<string, string> val)
         {
             // Single throws when the attribute name is absent from the schema or appears more than
-            // once, so every key passed in must be a unique attribute name.
-            Attribute attr = Solution.Schema.Attributes.Single(x => x.Name == val.Key);
+            // once, so every key passed in must be a unique attribute name. Database keys come
+            // lower-cased, so the name is matched ignoring case.
+            Attribute attr = Solution.Schema.Attributes.Single(x => string.Equals(x.Name, val.Key, StringComparison.OrdinalIgnoreCase));
             if (attr.Codelisted)
             {
                 //codelist

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using System.Xml.Serialization;
 using NLog;
 using RALROVO.PIDLinker.PIDAndXMLCore.Interfaces;
@@ -46,22 +45,11 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 			plantItems)
 		{
 			logger.Trace("Instrument SP_ID: {0}", SP_ID);
-			InstrumentFields = new FieldsDictionary();
-			foreach (var x in instrumentFields)
-				if (!string.IsNullOrEmpty(x.Value))
-					InstrumentFields.Add(x.Key, x.Value);
-
+			InstrumentFields = NonEmptyFields(instrumentFields);
 			// Inline attributes are optional; without them InlineCompFields stays null.
 			if (inlineComp != null)
-			{
-				InlineCompFields = new FieldsDictionary();
-				foreach (var x in inlineComp)
-					if (!string.IsNullOrEmpty(x.Value))
-						InlineCompFields.Add(x.Key, x.Value);
-			}
-
-			var repr = representations13.Single(r => r["sp_modelitemid"] == SP_ID);
-			Symbol = new RepresentationSymbol(repr, symbols[repr["sp_id"]]);
+				InlineCompFields = NonEmptyFields(inlineComp);
+			Symbol = SingleSymbol(representations13, symbols);
 		}
 
 		public override void InitDataTableRow(DataTable dt, DataRow dr, XmlSolution sol)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using System.Xml.Serialization;
 using NLog;
 using RALROVO.PIDLinker.PIDAndXMLCore.Interfaces;
@@ -42,14 +41,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 			plantItems)
 		{
 			logger.Trace("Nozzle SP_ID: {0}", SP_ID);
-			NozzleFields = new FieldsDictionary();
-			foreach (var x in nozzleFields)
-				if (!string.IsNullOrEmpty(x.Value))
-					NozzleFields.Add(x.Key, x.Value);
-
-			// Exactly one representation must point at the nozzle, and its symbol must exist.
-			var repr = representations13.Single(r => r["sp_modelitemid"] == SP_ID);
-			Symbol = new RepresentationSymbol(repr, symbols[repr["sp_id"]]);
+			NozzleFields = NonEmptyFields(nozzleFields);
+			Symbol = SingleSymbol(representations13, symbols);
 		}
 
 		public override void InitDataTableRow(DataTable dt, DataRow dr, XmlSolution sol)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using System.Xml.Serialization;
 using RALROVO.PIDLinker.PIDAndXMLCore.Serializable;
 
@@ -38,13 +37,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 		{
 			SP_ID = opcFields["sp_id"];
 			SP_pairedWithID = opcFields["sp_pairedwithid"];
-			OPCFields = new FieldsDictionary();
-			foreach (var x in opcFields)
-				if (!string.IsNullOrEmpty(x.Value))
-					OPCFields.Add(x.Key, x.Value);
-
-			var repr = representations.Single(r => r["sp_modelitemid"] == SP_ID);
-			Symbol = new RepresentationSymbol(repr, symbols[repr["sp_id"]]);
+			OPCFields = NonEmptyFields(opcFields);
+			Symbol = SingleSymbol(representations, symbols);
 		}
 
 		public override void InitDataTableRow(DataTable dt, DataRow dr, XmlSolution sol)

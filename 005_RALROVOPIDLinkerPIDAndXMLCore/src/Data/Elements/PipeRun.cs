@@ -45,10 +45,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 			plantItems)
 		{
 			logger.Trace("PipeRun SP_ID: {0}", SP_ID);
-			Fields = new FieldsDictionary();
-			foreach (var x in pipeRunFields)
-				if (!string.IsNullOrEmpty(x.Value))
-					Fields.Add(x.Key, x.Value);
+			Fields = NonEmptyFields(pipeRunFields);
 
 			// Only the representations that are connectors draw the run.
 			GraphicLines = representations

@@ -35,13 +35,31 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 		protected PlantItem(IXmlData data, string spId, List<Dictionary<string, string>> plantItems)
 		{
 			SP_ID = spId;
-			PlantItemFields = new FieldsDictionary();
-			// Empty or null values are dropped, as for the other field groups.
 			var plantItem = plantItems.FirstOrDefault(x => x["sp_id"] == spId);
-			if (plantItem != null)
-				foreach (var x in plantItem)
-					if (!string.IsNullOrEmpty(x.Value))
-						PlantItemFields.Add(x.Key, x.Value);
+			PlantItemFields = plantItem != null ? NonEmptyFields(plantItem) : new FieldsDictionary();
+		}
+
+		/// <summary>
+		/// The fields of a row without its empty or null values, as every field group keeps them.
+		/// </summary>
+		protected static FieldsDictionary NonEmptyFields(Dictionary<string, string> row)
+		{
+			var fields = new FieldsDictionary();
+			foreach (var x in row)
+				if (!string.IsNullOrEmpty(x.Value))
+					fields.Add(x.Key, x.Value);
+			return fields;
+		}
+
+		/// <summary>
+		/// The symbol of this item's one representation: none or several throw InvalidOperationException, a
+		/// representation without symbol throws KeyNotFoundException.
+		/// </summary>
+		protected RepresentationSymbol SingleSymbol(List<Dictionary<string, string>> representations,
+			SortedList<string, Dictionary<string, string>> symbols)
+		{
+			var repr = representations.Single(r => r["sp_modelitemid"] == SP_ID);
+			return new RepresentationSymbol(repr, symbols[repr["sp_id"]]);
 		}
 
 		public virtual void InitDataTableRow(DataTable dt, DataRow dr, XmlSolution sol)
