@@ -85,7 +85,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 			return false;
 		}
 
-		public new bool ContainsKey(string name) => TryGetField(name, out _);
+		public override bool ContainsKey(string name) => TryGetField(name, out _);
 
 		/// <summary>
 		/// The attribute's value as the schema shows it (code lists resolved), or null when the run has none.

@@ -7,20 +7,18 @@ using RALROVO.PIDLinker.Common.Interfaces;
 using RALROVO.PIDLinker.PIDAndXMLCore.Interfaces;
 using RALROVO.PIDLinker.PIDAndXMLCore.Serializable;
 
-using Brush = System.Windows.Media.Brush;
-
 namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 {
 	/// <summary>
 	/// Common base of the plant data objects: the model item id and the fields of its T_PlantItem row.
 	/// </summary>
 	[Serializable]
-	public abstract class PlantItem : IGraphicObjectWithSP_ID
+	public abstract class PlantItem : GraphicObjectWithSP_IDBase
 	{
 		private static readonly string EntityName = "T_PlantItem";
 
 		[XmlAttribute]
-		public string SP_ID { get; set; }
+		public override string SP_ID { get; set; }
 
 		[XmlElement("PlantItemAttributes")]
 		public FieldsDictionary PlantItemFields;
@@ -91,25 +89,22 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 		#region IGraphicObjectWithSP_ID
 
 		[XmlIgnore]
-		public string this[string key]
+		public override string this[string key]
 		{
 			get => PlantItemFields[key];
 			set => PlantItemFields[key] = value;
 		}
 
 		[XmlIgnore]
-		public Brush Stroke { get; set; }
+		public override int ZOrder => 0;
+
+		public override bool ContainsKey(string key) => PlantItemFields != null && PlantItemFields.ContainsKey(key);
 
 		[XmlIgnore]
-		public int ZOrder => 0;
-
-		public bool ContainsKey(string key) => PlantItemFields != null && PlantItemFields.ContainsKey(key);
+		public override float PositionX { get; set; }
 
 		[XmlIgnore]
-		public float PositionX { get; set; }
-
-		[XmlIgnore]
-		public float PositionY { get; set; }
+		public override float PositionY { get; set; }
 
 		#endregion
 	}
