@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data.ColumnSetObjects;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements;
-using RALROVO.PIDLinker.PIDAndXMLCore.Serializable;
 using Xunit;
 
 namespace PIDLinker.Tests
@@ -247,15 +246,25 @@ namespace PIDLinker.Tests
             Assert.Contains("OperFluidCode", sets.GetColumns(chains[0].ToList(), "Base"));
         }
 
-        [Fact]
-        public void FieldsDictionary_RoundTripsThroughXml()
+        private static T RoundTrip<T>(T item)
         {
-            var fields = new FieldsDictionary { { "sp_id", "A1" }, { "itemtag", "V-101 <A&B>" } };
-            var serializer = new XmlSerializer(typeof(FieldsDictionary));
+            var serializer = new XmlSerializer(typeof(T));
             var writer = new StringWriter();
-            serializer.Serialize(writer, fields);
-            var read = (FieldsDictionary)serializer.Deserialize(new StringReader(writer.ToString()));
-            Assert.Equal(fields, read);
+            serializer.Serialize(writer, item);
+            return (T)serializer.Deserialize(new StringReader(writer.ToString()));
+        }
+
+        [Fact]
+        public void PlantItems_KeepTheirFieldsAndSymbolThroughXml()
+        {
+            // PIDData.xml is XmlData serialized: each item's fields and symbol must come back.
+            var nozzle = RoundTrip(new Nozzle(null, Row("sp_id", "N1", "nozzletype", "Flanged <A&B>"), _plantItems, _reps, _symbols));
+            Assert.Equal("N1", nozzle.SP_ID);
+            Assert.Equal("N1", nozzle.PlantItemFields["itemtag"]);
+            Assert.Equal("Flanged <A&B>", nozzle.NozzleFields["nozzletype"]);
+            Assert.Equal(("RN1", "D1"), (nozzle.Symbol.RepresentationID, nozzle.Symbol.SP_DrawingID));
+            var opc = RoundTrip(Opc("O1", "O2"));
+            Assert.Equal(("O1", "O2", "O1-tag"), (opc.SP_ID, opc.SP_pairedWithID, opc.OPCFields["opctag"]));
         }
     }
 }
