@@ -9,7 +9,7 @@ namespace SmartSketchFacade
     internal class GraphicList : IGraphicList
     {
         /// <summary>
-        /// Kept as object so that all access to the sheet stays late-bound.
+        /// Kept as dynamic so that all access to the sheet stays late-bound.
         /// </summary>
         internal  readonly dynamic SmartSketchSheet;
         public double SheetWidth { get; }

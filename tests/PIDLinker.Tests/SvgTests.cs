@@ -10,7 +10,8 @@ namespace PIDLinker.Tests
         // Two sheets in the layout SvgFacade.WriteSvgFromDrawing writes; id 11 stands on both.
         private const string Drawing =
             "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" +
-            "<svg xmlns=\"http://www.w3.org/2000/svg\" DrawingType=\"PID\">\n" +
+            "<!DOCTYPE svg PUBLIC \"-//W3C//DTD SVG 1.1//EN\" \"http://www.w3.org/Graphics/SVG/1.1/DTD/svg11.dtd\">\n" +
+            "<svg version=\"1.1\" xmlns=\"http://www.w3.org/2000/svg\" DrawingType=\"PID\">\n" +
             " <g SheetWidth=\"841\" SheetHeight=\"594\" SheetName=\"Sheet1\">\n" +
             "  <g ModelID=\"11\" DrawingID=\"R1\"><path d=\"M10 20 L30 40\" stroke=\"#000000\" stroke-width=\"0.5\" fill=\"none\" /></g>\n" +
             "  <g ModelID=\"12\"><path Circle=\"true\" d=\"M0 5 A5 5 0 0 1 10 5 A5 5 0 0 1 0 5\" /></g>\n" +
