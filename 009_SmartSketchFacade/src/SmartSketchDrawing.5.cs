@@ -30,7 +30,7 @@ namespace SmartSketchFacade
                 OnSendStatus(null, string.Format(_processedMessage, i, total));
                 // The late-bound Type value is converted to ObjectType so the switch can match it
                 // against known kinds.
-                ObjectType drawObjectType = eleObjects[i].Type;
+                ObjectType drawObjectType = (ObjectType)eleObjects[i].Type;
                 switch (drawObjectType)
                 {
                     case ObjectType.igLine2d:

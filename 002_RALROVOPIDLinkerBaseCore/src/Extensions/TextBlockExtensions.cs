@@ -41,7 +41,7 @@ namespace RALROVO.PIDLinker.BaseCore.Extensions
 
 
         /// <summary>
-        /// Shallow copy: font family, foreground, layout transform and Tag are shared with the
+        /// Shallow copy: font family, foreground, layout and render transforms and Tag are shared with the
         /// source, so changing the tag through one label changes it for both.
         /// </summary>
         public static TextBlock Clone(this TextBlock text)
@@ -54,6 +54,7 @@ namespace RALROVO.PIDLinker.BaseCore.Extensions
                 Foreground = text.Foreground,
                 FontStyle = text.FontStyle,
                 LayoutTransform = text.LayoutTransform,
+                RenderTransform = text.RenderTransform,
                 Tag = text.Tag
             };
         }

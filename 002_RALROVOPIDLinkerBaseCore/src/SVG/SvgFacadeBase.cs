@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 using RALROVO.PIDLinker.Common.GraphicElements;
 using Svg;
@@ -104,7 +105,8 @@ namespace RALROVO.PIDLinker.BaseCore.SVG
             var tag = new GeometryStyle();
             foreach (var attribute in group.CustomAttributes)
                 tag.Add(attribute.Key, attribute.Value);
-            tag.SP_ID = tag.ContainsKey("ModelID") ? tag["ModelID"] : null;
+            // Groups without ModelID (labels, sheet graphics) get an id the brush lookups take.
+            tag.SP_ID = tag.ContainsKey("ModelID") ? tag["ModelID"] : string.Empty;
             return tag;
         }
 
@@ -180,8 +182,15 @@ namespace RALROVO.PIDLinker.BaseCore.SVG
                 textBlock.TextDecorations = TextDecorations.Underline;
 
             var rotate = svgText.Transforms?.OfType<SvgRotate>().FirstOrDefault();
+            // The writer turns the text about its anchor (x, y): the block's left edge, FontSize below its top
+            // (see below), which the centre keeps when zooming scales FontSize, Left and Top.
             if (rotate != null)
-                textBlock.LayoutTransform = new RotateTransform(rotate.Angle);
+            {
+                var rotation = new RotateTransform(rotate.Angle);
+                BindingOperations.SetBinding(rotation, RotateTransform.CenterYProperty,
+                    new Binding(nameof(TextBlock.FontSize)) { Source = textBlock });
+                textBlock.RenderTransform = rotation;
+            }
 
             // SVG places the text by its baseline, the canvas by the block's top left corner.
             if (svgText.X.Count > 0 && svgText.Y.Count > 0)

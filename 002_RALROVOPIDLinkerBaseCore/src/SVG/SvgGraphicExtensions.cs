@@ -15,10 +15,10 @@ namespace RALROVO.PIDLinker.BaseCore.SVG
         public static SvgArcSegment ToInverseSvgArcSegment(this GraphicArc arc, double scale, double sheetHeight)
         {
             var radius = (float)(arc.Radius * scale);
-            // Mirroring the Y axis turns a clockwise arc into a counter-clockwise one.
+            // Mirroring Y keeps the arc's look on screen, and SVG's positive sweep is clockwise there (y down).
             return new SvgArcSegment((arc.StartPoint * scale).ToInversePointF(sheetHeight), radius, radius, 0,
                 Math.Abs(arc.SweepAngle) > Math.PI ? SvgArcSize.Large : SvgArcSize.Small,
-                arc.IsClockwise ? SvgArcSweep.Negative : SvgArcSweep.Positive,
+                arc.IsClockwise ? SvgArcSweep.Positive : SvgArcSweep.Negative,
                 (arc.EndPoint * scale).ToInversePointF(sheetHeight));
         }
 
