@@ -7,6 +7,7 @@ using System.IO;
 using System.IO.Pipes;
 using System.Text;
 using System.Threading;
+using System.Xml;
 using System.Xml.Serialization;
 
 namespace NamedPipeWrapper
@@ -59,9 +60,11 @@ namespace NamedPipeWrapper
 
         internal void Write(TWrite message)
         {
-            var text = new StringWriter();
-            _writeSerializer.Serialize(text, message);
-            var body = Encoding.UTF8.GetBytes(text.ToString());
+            // Written straight as UTF-8 bytes, so the XML declaration names the encoding the bytes are in.
+            var stream = new MemoryStream();
+            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
+                _writeSerializer.Serialize(writer, message);
+            var body = stream.ToArray();
             lock (_writeLock)
             {
                 _stream.Write(BitConverter.GetBytes(body.Length), 0, 4);
@@ -98,7 +101,8 @@ namespace NamedPipeWrapper
         {
             try
             {
-                using (var stream = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut))
+                // Overlapped I/O: on Windows a synchronous pipe handle would hold a write until the pending read ends.
+                using (var stream = new NamedPipeClientStream(".", _pipeName, PipeDirection.InOut, PipeOptions.Asynchronous))
                 {
                     stream.Connect();
                     _connection = new NamedPipeConnection<T, T>(stream);

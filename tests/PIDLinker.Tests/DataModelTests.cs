@@ -166,6 +166,8 @@ namespace PIDLinker.Tests
             Assert.Equal("PipingComp", data.GetElementType(data.PipingComps[0]));
             Assert.Equal("OPC", data.GetElementType(data.OPCs[1]));
             Assert.Equal("Instrument", data.GetElementType(data.Instruments[0]));
+            // A click on empty canvas selects nothing.
+            Assert.Null(data.GetElementType(null));
         }
 
         [Fact]

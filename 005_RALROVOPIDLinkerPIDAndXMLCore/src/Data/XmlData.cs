@@ -34,6 +34,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
             // Checks the runtime type first. For an object of another type that carries a known
             // SP_ID, it falls back to looking the id up in each list. The list order decides the
             // answer when an id occurs in several lists.
+            if (obj == null) // nothing selected
+                return null;
             if (obj is PipeRun) //проверили что объект - труба
                 return "PipeRun";
             if (obj is ExchangerEquipment) //проверили что объект - экчейнджер

@@ -88,11 +88,12 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
 		public override bool ContainsKey(string name) => TryGetField(name, out _);
 
 		/// <summary>
-		/// The attribute's value as the schema shows it (code lists resolved), or null when the run has none.
+		/// The attribute's value as the schema shows it (code lists resolved), or an empty string when the run
+		/// has none (empty database values are not kept).
 		/// </summary>
 		public string GetStringValue(string name, XmlSolution sol)
 		{
-			return TryGetField(name, out var value) ? sol.Schema.GetCorrectValue(name, value) : null;
+			return TryGetField(name, out var value) ? sol.Schema.GetCorrectValue(name, value) : string.Empty;
 		}
 	}
 }
