@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using RALROVO.PIDLinker.Common.GraphicElements;
+using RALROVO.PIDLinker.Common.Types;
 using Svg;
 using Svg.Pathing;
 using Svg.Transforms;
@@ -180,6 +181,15 @@ namespace RALROVO.PIDLinker.BaseCore.SVG
                 textBlock.FontFamily = new FontFamily(svgText.FontFamily);
             if (svgText.TextDecoration == SvgTextDecoration.Underline)
                 textBlock.TextDecorations = TextDecorations.Underline;
+            // A width-locked text wraps inside its width, aligned as the drawing justifies it.
+            if (svgText.CustomAttributes.ContainsKey("Width"))
+            {
+                textBlock.Width = ReadDouble(svgText, "Width");
+                textBlock.TextWrapping = TextWrapping.Wrap;
+                svgText.CustomAttributes.TryGetValue("HorizontalJustification", out var justification);
+                textBlock.TextAlignment = justification == nameof(HorizontalJustificationType.HorizontalTextCenter) ? TextAlignment.Center
+                    : justification == nameof(HorizontalJustificationType.HorizontalTextRight) ? TextAlignment.Right : TextAlignment.Left;
+            }
 
             var rotate = svgText.Transforms?.OfType<SvgRotate>().FirstOrDefault();
             // The writer turns the text about its anchor (x, y): the block's left edge, FontSize below its top
@@ -196,6 +206,12 @@ namespace RALROVO.PIDLinker.BaseCore.SVG
             if (svgText.X.Count > 0 && svgText.Y.Count > 0)
             {
                 tag.PositionX = svgText.X[0].Value;
+                // A middle anchor is the centre of the text, the canvas wants its left edge.
+                if (svgText.TextAnchor == SvgTextAnchor.Middle)
+                {
+                    textBlock.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                    tag.PositionX -= (float)((double.IsNaN(textBlock.Width) ? textBlock.DesiredSize.Width : textBlock.Width) / 2);
+                }
                 tag.PositionY = svgText.Y[0].Value - (float)textBlock.FontSize;
             }
 
