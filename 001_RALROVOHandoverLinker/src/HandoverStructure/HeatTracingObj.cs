@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements;
@@ -26,8 +27,8 @@ namespace RALROVO.HandoverLinker.HandoverStructure
         {
             Logger.Trace("Get HTraceMediumTemp info");
             // A missing or unparsable temperature leaves 0, so 0 in the output cannot be told
-            // apart from an empty value. Parsing uses the current culture.
-            float.TryParse(pr.GetStringValue("HTraceMediumTemp", sol), out _temperature);
+            // apart from an empty value. Parsing takes a dot as decimal separator.
+            float.TryParse(pr.GetStringValue("HTraceMediumTemp", sol), NumberStyles.Float, CultureInfo.InvariantCulture, out _temperature);
             Logger.Trace("Get HTraceReqmt info");
             _requirement = pr.GetStringValue("HTraceReqmt", sol);
             Logger.Trace("Get HTraceMedium info");

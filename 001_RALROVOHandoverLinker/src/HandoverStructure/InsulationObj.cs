@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements;
@@ -24,11 +25,11 @@ namespace RALROVO.HandoverLinker.HandoverStructure
         public InsulationObj(RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements.PipeRun pr, XmlSolution sol)
         {
             Logger.Trace("Get InsulThick info");
-            // Unparsable or missing thickness and temperature become 0 and parse with the current
-            // culture. Material is never filled from the run.
-            float.TryParse(pr.GetStringValue("InsulThick", sol), out _thickness);
+            // Unparsable or missing thickness and temperature become 0 and parse with a dot as
+            // decimal separator. Material is never filled from the run.
+            float.TryParse(pr.GetStringValue("InsulThick", sol), NumberStyles.Float, CultureInfo.InvariantCulture, out _thickness);
             Logger.Trace("Get InsulTemp info");
-            float.TryParse(pr.GetStringValue("InsulTemp", sol), out _temperature);
+            float.TryParse(pr.GetStringValue("InsulTemp", sol), NumberStyles.Float, CultureInfo.InvariantCulture, out _temperature);
             Logger.Trace("Get InsulPurpose info");
             _purpose = pr.GetStringValue("InsulPurpose", sol);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements;
@@ -34,9 +35,9 @@ namespace RALROVO.HandoverLinker.HandoverStructure
             {
                 Logger.Trace("NominalDiameter contains value and UoM. Split value and UoM");
                 string[] npdInfo = npd.Split(' ');
-                // int.Parse throws on a decimal or non-numeric first part, which aborts the whole
-                // handover.
-                _npd = int.Parse(npdInfo[0]);
+                // The number is read with a dot as decimal separator; a first part that is no
+                // number, such as "1/2", leaves NPD 0 like a value without a unit.
+                double.TryParse(npdInfo[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _npd);
                 _npdUnit = npdInfo[1];
             }
 
@@ -68,7 +69,7 @@ namespace RALROVO.HandoverLinker.HandoverStructure
         private string _sequenceNumber;
 
         private string _fluidCode;
-        private int _npd;
+        private double _npd;
         private string _npdUnit;
         private string _flowDirection;
         
@@ -113,7 +114,7 @@ namespace RALROVO.HandoverLinker.HandoverStructure
             set => _fluidCode = value;
         }
 
-        [XmlAttribute] public int NPD { get => _npd; set => _npd = value; }
+        [XmlAttribute] public double NPD { get => _npd; set => _npd = value; }
 
         [XmlAttribute]
         public string NPDUnit { get => _npdUnit; set => _npdUnit = value; }

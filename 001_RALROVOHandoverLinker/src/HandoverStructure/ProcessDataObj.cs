@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data;
 using RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements;
@@ -25,15 +26,15 @@ namespace RALROVO.HandoverLinker.HandoverStructure
         public ProcessDataObj(RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements.PipeRun pr, XmlSolution sol)
         {
             Logger.Trace("Get SP_JOperMaxPress info");
-            // Each missing or unparsable value becomes 0 and parsing uses the current culture, so
-            // decimal separators depend on the machine settings. No units are carried.
-            float.TryParse(pr.GetStringValue("SP_JOperMaxPress", sol), out _operatingMaxPressure);
+            // Each missing or unparsable value becomes 0; parsing takes a dot as decimal separator,
+            // whatever the machine settings. No units are carried.
+            float.TryParse(pr.GetStringValue("SP_JOperMaxPress", sol), NumberStyles.Float, CultureInfo.InvariantCulture, out _operatingMaxPressure);
             Logger.Trace("Get SP_JOperMaxTemp info");
-            float.TryParse(pr.GetStringValue("SP_JOperMaxTemp", sol), out _operatingMaxTemperature);
+            float.TryParse(pr.GetStringValue("SP_JOperMaxTemp", sol), NumberStyles.Float, CultureInfo.InvariantCulture, out _operatingMaxTemperature);
             Logger.Trace("Get SP_JDesignMaxPress info");
-            float.TryParse(pr.GetStringValue("SP_JDesignMaxPress", sol), out _designMaxPressure);
+            float.TryParse(pr.GetStringValue("SP_JDesignMaxPress", sol), NumberStyles.Float, CultureInfo.InvariantCulture, out _designMaxPressure);
             Logger.Trace("Get SP_JDesignMaxTemp info");
-            float.TryParse(pr.GetStringValue("SP_JDesignMaxTemp", sol), out _designMaxTemperature);
+            float.TryParse(pr.GetStringValue("SP_JDesignMaxTemp", sol), NumberStyles.Float, CultureInfo.InvariantCulture, out _designMaxTemperature);
         }
         
         #region Properties

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -40,7 +41,7 @@ namespace RALROVO.PIDLinker.Common.GraphicElements
                            SortedList<string, Dictionary<string, string>> symbols)
         {
             // Every key read here must exist, or KeyNotFoundException is thrown; coordinates are
-            // parsed with the current culture.
+            // parsed with a dot as decimal separator, as the database rows give them.
             DrawingID = rep["sp_drawingid"];
             RepresentationID = rep["sp_id"];
 
@@ -52,16 +53,16 @@ namespace RALROVO.PIDLinker.Common.GraphicElements
             if (!string.IsNullOrEmpty(ConnectItem1ID))
             {
                 var syb1 = symbols[ConnectItem1ID];
-                var x1 = float.Parse(syb1["xcoordinate"]);
-                var y1 = float.Parse(syb1["ycoordinate"]);
+                var x1 = float.Parse(syb1["xcoordinate"], CultureInfo.InvariantCulture);
+                var y1 = float.Parse(syb1["ycoordinate"], CultureInfo.InvariantCulture);
                 P1 = new GraphicPoint(x1, y1);
             }
 
             if (!string.IsNullOrEmpty(ConnectItem2ID))
             {
                 var syb2 = symbols[ConnectItem2ID];
-                var x2 = float.Parse(syb2["xcoordinate"]);
-                var y2 = float.Parse(syb2["ycoordinate"]);
+                var x2 = float.Parse(syb2["xcoordinate"], CultureInfo.InvariantCulture);
+                var y2 = float.Parse(syb2["ycoordinate"], CultureInfo.InvariantCulture);
                 P2 = new GraphicPoint(x2, y2);
             }
 
@@ -76,8 +77,8 @@ namespace RALROVO.PIDLinker.Common.GraphicElements
                 var points = new List<GraphicPoint>();
                 foreach (var vertex in vertices)
                 {
-                    var x = float.Parse(vertex["xcoordinate"]);
-                    var y = float.Parse(vertex["ycoordinate"]);
+                    var x = float.Parse(vertex["xcoordinate"], CultureInfo.InvariantCulture);
+                    var y = float.Parse(vertex["ycoordinate"], CultureInfo.InvariantCulture);
                     points.Add(new GraphicPoint(x, y));
                 }
                 // Vertex stays null when the connector has no vertices.
@@ -128,8 +129,8 @@ namespace RALROVO.PIDLinker.Common.GraphicElements
         #region WPF Representation
 
         /// <summary>
-        /// Builds the polyline P1 -&gt; vertices in order -&gt; P2. P1 and P2 must be non-null,
-        /// since IsNull is called on them.
+        /// Builds the polyline P1 -&gt; vertices in order -&gt; P2. A segment with a null end
+        /// (an empty connect item) is left out.
         /// </summary>
         public Line[] GetLines(Brush stroke, double strokeThickness)
         {
@@ -144,7 +145,7 @@ namespace RALROVO.PIDLinker.Common.GraphicElements
                 {
                     tempEndPoint = point;
 
-                    if (!tempStartPoint.IsNull())
+                    if (tempStartPoint != null && !tempStartPoint.IsNull())
                         resultLines.Add(SformLine(tempStartPoint, tempEndPoint, stroke, strokeThickness, DashType));
 
                     tempStartPoint = tempEndPoint;
@@ -152,7 +153,7 @@ namespace RALROVO.PIDLinker.Common.GraphicElements
             }
 
             tempEndPoint = P2;
-            if (!tempEndPoint.IsNull())
+            if (tempStartPoint != null && tempEndPoint != null && !tempEndPoint.IsNull())
                 resultLines.Add(SformLine(tempStartPoint, tempEndPoint, stroke, strokeThickness, DashType));
 
             return resultLines.ToArray();

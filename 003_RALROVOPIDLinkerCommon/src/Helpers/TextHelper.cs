@@ -48,9 +48,9 @@ namespace RALROVO.PIDLinker.Common.Helpers
                     var wordPixels = formattedText.Width;
                     width += wordPixels;
                     // On overflow the current line is flushed before the word is added, so a word
-                    // wider than pixels sits alone on its line; if a paragraph's first word
-                    // already overflows, an empty line is added before it.
-                    if (width > pixels)
+                    // wider than pixels sits alone on its line; a paragraph's first word that
+                    // already overflows has nothing to flush.
+                    if (width > pixels && line.Length > 0)
                     {
                         lines.Add(line.ToString());
                         line.Clear();

@@ -2,6 +2,7 @@ using RALROVO.PIDLinker.Common.Interfaces;
 using Oracle.ManagedDataAccess.Client;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace RALROVO.PIDLinker.PidDbConnect.Oracle
@@ -166,7 +167,7 @@ namespace RALROVO.PIDLinker.PidDbConnect.Oracle
 
         public void GetDbSchemaNames()
         {
-            OracleCommand cmd = Conn.CreateCommand();
+            using OracleCommand cmd = Conn.CreateCommand();
             // DbName is the schema that holds T_DB_DATA and T_ROOTITEM. The project name is bound
             // as :par1.
             cmd.CommandText = string.Format(ProjectSchemaSelect, CheckIdentifier(DbName));
@@ -183,11 +184,10 @@ namespace RALROVO.PIDLinker.PidDbConnect.Oracle
             {
 
                 // The query is expected to return the four schema rows for the project; each row
-                // sets the property named by its sp_schema_type, and any other type is ignored.
-                for (int i = 0; i < 4; i++)
+                // sets the property named by its sp_schema_type, and any other type is ignored. A
+                // missing row leaves its property null.
+                for (int i = 0; i < 4 && schemas.Read(); i++)
                 {
-                    schemas.Read();
-
                     switch (schemas[0].ToString())
                     {
                         case "DATA_DICTIONARY":
@@ -283,7 +283,7 @@ namespace RALROVO.PIDLinker.PidDbConnect.Oracle
                 }
             }
 
-            OracleCommand cmd = Conn.CreateCommand();
+            using OracleCommand cmd = Conn.CreateCommand();
             cmd.CommandText = query;
 
             using (OracleDataReader table = cmd.ExecuteReader())
@@ -300,7 +300,7 @@ namespace RALROVO.PIDLinker.PidDbConnect.Oracle
                         // catch below.
                         try
                         {
-                            row.Add(table.GetName(i).ToLower(), table[i].ToString());
+                            row.Add(table.GetName(i).ToLower(), Convert.ToString(table[i], CultureInfo.InvariantCulture));
                         }
                         catch (Exception)
                         {
@@ -309,10 +309,12 @@ namespace RALROVO.PIDLinker.PidDbConnect.Oracle
                             // Oracle writes fractions without a leading zero, so ".5" becomes
                             // "0.5".
                             decimalString = decimalString.StartsWith(".") == true ? $"0{decimalString}" : decimalString;
-                            // Keeps the first 29 characters. For example,
+                            // Cuts the fraction after the first 29 characters. For example,
                             // 0.33333333333333333333333333333333333333 becomes "0." followed by 27
-                            // threes. The text must be at least 29 characters long here.
-                            decimalString = decimalString.Substring(0, 29);
+                            // threes. Shorter text and the digits before the point are kept.
+                            var point = decimalString.IndexOf('.');
+                            if (point >= 0 && decimalString.Length > 29)
+                                decimalString = decimalString.Substring(0, Math.Max(29, point));
 
                             row.Add(table.GetName(i).ToLower(), decimalString);
                         }

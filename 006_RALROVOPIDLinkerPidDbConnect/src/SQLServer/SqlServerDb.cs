@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using RALROVO.PIDLinker.Common.Interfaces;
 
@@ -80,12 +81,11 @@ namespace RALROVO.PIDLinker.PidDbConnect.SQLServer
                     cmd2.Parameters.Add(par1);
                     using (var reader2 = cmd2.ExecuteReader())
                     {
-                        // Expects exactly four schema rows for the project; any missing stage
+                        // Reads at most four schema rows for the project; any missing stage
                         // leaves its schema property null, and unknown types are ignored without
                         // consuming a slot beyond the four reads.
-                        for (int i = 0; i < 4; i++)
+                        for (int i = 0; i < 4 && reader2.Read(); i++)
                         {
-                            reader2.Read();
                             switch (reader2[0].ToString())
                             {
                                 case "DATA_DICTIONARY":
@@ -271,8 +271,9 @@ namespace RALROVO.PIDLinker.PidDbConnect.SQLServer
                             {
                                 // Column names are lower-cased so callers can look up keys
                                 // regardless of server casing; two columns differing only in case
-                                // would make Add throw. DBNull values become empty strings.
-                                row.Add(reader.GetName(i).ToLower(), reader[i].ToString());
+                                // would make Add throw. DBNull values become empty strings, and
+                                // numbers take a dot as decimal separator whatever the machine culture.
+                                row.Add(reader.GetName(i).ToLower(), Convert.ToString(reader[i], CultureInfo.InvariantCulture));
                             }
                         }
                         reader.Close();
