@@ -404,7 +404,7 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
             }
             else if (x + ActualWidth < cw / 2)
             {
-                x1 = (x - step * ActualWidth);
+                x1 = (x - (step - 1) * ActualWidth);
             }
             else
             {
@@ -421,7 +421,7 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
             }
             else if (y + ActualHeight < ch / 2)
             {
-                y1 = (y - step * ActualHeight);
+                y1 = (y - (step - 1) * ActualHeight);
             }
             else
             {

@@ -221,9 +221,8 @@ namespace RALROVO.PIDLinker.BaseCore.Extensions
         public static void SetPathColor(this Path path, System.Windows.Media.Brush brush)
         {
             path.Stroke = brush;
-            if (!(path.Tag is IGraphicObjectWithSP_ID tag))
-                return;
-            tag.Stroke = brush;
+            if (path.Tag is IGraphicObjectWithSP_ID tag)
+                tag.Stroke = brush;
             if (path.Fill != null)
             {
                 path.Fill = brush;

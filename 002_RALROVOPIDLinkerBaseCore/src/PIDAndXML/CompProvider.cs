@@ -228,9 +228,8 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 						//пробуем найти новую / удаленную линию
 						foreach (var child in cnvOldnoSPID1)
 						{
-							// cnvOldnoSPID1 is a snapshot and is never pruned, so two identical
-							// unnamed shapes in schema 1 can both match the same schema 2 shape;
-							// the second Remove then has no effect.
+							// A matched shape is taken out of cnvOldnoSPID1 too, so two identical
+							// unnamed shapes in schema 1 cannot both match the same schema 2 shape.
 							if (item.IsPathGraphicTheSame(child))
 							{
 								add = child;
@@ -242,6 +241,7 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 						{
 							item.SetPathColor(BaseBrush);
 							cnvOld1.Remove(add);
+							cnvOldnoSPID1.Remove(add);
 						}
 						else
 						{

@@ -170,8 +170,8 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 		public bool OpenList(int listNumber = 0)
 		{
 			var count = GetActiveCanvasListCount();
-			// Throws if there is no active canvas.
-			var name = ActiveCanvas.FileName;
+			// Without an active canvas the name is null and the count check below returns false.
+			var name = ActiveCanvas?.FileName;
 
 			if (ExistsDrawingCanvas(name, listNumber))
 			{
@@ -209,13 +209,14 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 			}
 
 			Logger.Trace("This drawing is new. Get GetSvgCanvas");
-			// The selection is reset before loading, since ids from the old drawing do not apply
-			// to the new one.
-			SelectedSPIDOld = SelectedSPID = null;
 			var result = SvgCanvasBase.InitializeDrawing(fileName, this, listNumber);
 
 			if (result != null)
 			{
+				// The selection is reset once the new drawing has loaded, since ids from the old
+				// drawing do not apply to the new one; a failed load keeps it with the old view.
+				SelectedSPIDOld = SelectedSPID = null;
+
 				Logger.Trace("Perform clear drawing canvases");
 				// Old canvases are cleared only after the new drawing has loaded, so a failed load
 				// leaves the current view in place.
