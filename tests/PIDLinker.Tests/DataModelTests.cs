@@ -148,6 +148,18 @@ namespace PIDLinker.Tests
         }
 
         [Fact]
+        public void PipeRunWalk_CrossesAComponentToItsConnectorAndStopsAtUnconnectedItems()
+        {
+            var data = Data();
+            // The walk from the valve towards its item-1 side reaches the connector RO1.
+            data.PipingComps = new[] { Valve(new List<Dictionary<string, string>> { Row("sp_item1id", "RO1", "sp_item2id", "RP1") }) };
+            Assert.Equal(new[] { "RO1" }, data.GetConnectedElementReprId("PR1", "RP1", "2to1"));
+            // Its other side has no connections, and a vessel symbol is neither a line nor a component.
+            Assert.Empty(data.GetConnectedElementReprId("PR1", "RP1", "1to2"));
+            Assert.Empty(data.GetConnectedElementReprId("PR1", "RV1", "1to2"));
+        }
+
+        [Fact]
         public void GetDataObjectBySPID_SearchesListsInOrder()
         {
             var data = Data();

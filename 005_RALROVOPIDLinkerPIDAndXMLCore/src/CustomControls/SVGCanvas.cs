@@ -65,7 +65,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.CustomControls
 				int connectedBottomGraphicLinePort =
 					connectedBottomGraphicLine.ConnectItem1ID == cBottom.Symbol.RepresentationID ? 1 : 2;
 
-				Shape[] bottomShapes = ResultShapes.Where(x => ((IGraphicObjectWithSP_ID)x.Tag)["DrawingID"] ==
+				// Junction markers added for earlier sheets carry no Tag and are passed over.
+				Shape[] bottomShapes = ResultShapes.Where(x => x.Tag is IGraphicObjectWithSP_ID tag && tag["DrawingID"] ==
 						connectedBottomGraphicLine.RepresentationID)
 					.ToArray();
 				if (bottomShapes.Length != 1)
@@ -151,6 +152,9 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.CustomControls
 				{
 					OPC opc = Sol.Data.GetOPCByReprId(connectedReprId);
 					OPC connectedOPC = Sol.Data.GetConnectedOPC(opc);
+					// A connector without its pair ends this branch, as it does in FetchShapeFromReprId.
+					if (connectedOPC == null)
+						continue;
 					GraphicLine graphicLine = Sol.Data.GetConnectedGraphicLineWithOPC(connectedOPC);
 					// Both connector ends are marked visited before crossing, so the walk does not
 					// come back through them.

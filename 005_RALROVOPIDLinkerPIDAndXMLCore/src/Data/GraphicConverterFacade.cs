@@ -20,7 +20,11 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
         /// <param name="destPath">директория для файлов назначения</param>
         /// <param name="onlyOneFileName">если указано только одно имя файла - конвертируем только его</param>
         /// <param name="messAction">метод для вывода статуса</param>
-        public static async void ConvertGraphicToSvg(RALROVO.PIDLinker.Common.Types.GraphicType graphicType, string startPath, string destPath,
+        /// <remarks>
+        /// A missing destination path throws to the caller; the files are converted in the
+        /// background, and a failure there, such as a missing start directory, goes to messAction.
+        /// </remarks>
+        public static void ConvertGraphicToSvg(RALROVO.PIDLinker.Common.Types.GraphicType graphicType, string startPath, string destPath,
                                             string onlyOneFileName, Action<string, string> messAction)
         {
             Logger.Debug("Init group converting {1} to SVG ({0})", startPath, graphicType.ToString());
@@ -33,7 +37,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 
             // When onlyOneFileName is set, the directory scan below still runs, but its result is
             // ignored.
-            await Task.Run(() =>
+            Task.Run(() =>
             {
                 var d = new System.IO.DirectoryInfo(startPath);
                 var extension = RALROVO.PIDLinker.Common.Constants.DrawingExtensionsDictionary[graphicType];
@@ -69,7 +73,11 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     messAction?.Invoke($"Схем успешно сконвертировано {i} / {fileList.Length}", null);
                 }
                 messAction?.Invoke($"Конец конвертации {DateTime.Now:G}", null);
-            });
+            }).ContinueWith(t =>
+            {
+                Logger.Error(t.Exception);
+                messAction?.Invoke(t.Exception?.GetBaseException().Message, null);
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
             return;
         }
@@ -121,11 +129,16 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     {
                         messAction?.Invoke(x, y);
                     };
-                    var res = fSVG.WriteSvgFromDrawing(graphicType, drawingFile, svgFilePath);
-                    // The drawing application is quit after every file, so each conversion starts
-                    // its own instance.
-                    fSVG.SmartSketchApplicationQuit();
-                    return res;
+                    try
+                    {
+                        return fSVG.WriteSvgFromDrawing(graphicType, drawingFile, svgFilePath);
+                    }
+                    finally
+                    {
+                        // The drawing application is quit after every file, failed ones too, so
+                        // each conversion starts its own instance.
+                        fSVG.SmartSketchApplicationQuit();
+                    }
                 }
             }
             catch (Exception ex)

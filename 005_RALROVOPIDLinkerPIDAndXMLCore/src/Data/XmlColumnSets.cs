@@ -51,7 +51,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
             var entity = CSEntities.Single(x => x.Name == entityName);
             Logger.Trace("Get collection of column sets");
             // Items are ordered by Sequence, which sets the combo box order.
-            foreach (var xmlColumn in entity.ColumnSets.OrderBy(x => x.Sequence))
+            // An entity without column sets gives none, which is reported below.
+            foreach (var xmlColumn in (entity.ColumnSets ?? new ColumnSet[0]).OrderBy(x => x.Sequence))
             {
                 Logger.Trace("Add column set '{0}' to collection", xmlColumn.Name);
                 ret.Add(new ComboBoxItem()
@@ -160,7 +161,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                 {
 
                     Logger.Trace("Column sets file didn't find in datadirectory. Finding in program dir");
-                    fileName = Path.Combine(Environment.CurrentDirectory, CoreConstants.ColumnSetsXMLFileName);
+                    fileName = Path.Combine(AppContext.BaseDirectory, CoreConstants.ColumnSetsXMLFileName);
                     if (!File.Exists(fileName))
                     {
                         throw new Exception($"Не удалось найти файл с набором колонок (файл '{CoreConstants.ColumnSetsXMLFileName}' может находиться в директории с данными или в корневой директории приложения");

@@ -411,9 +411,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                 var graphicLine = PipeRuns.Where(x => x.GraphicLines.Any(y => y.ConnectItem1ID == connectedRepresentationId)).ToArray();
                 if (graphicLine.Any())
                 {
-                    // The returned id equals the input, because the match was made on that same
-                    // field. Only the returned type differs from the direct lookup.
-                    elmRepresentationId = graphicLine.First().GraphicLines.Single(y => y.ConnectItem1ID == connectedRepresentationId).ConnectItem1ID;
+                    // The returned id is that of the pipe run's line whose end is the given id.
+                    elmRepresentationId = graphicLine.First().GraphicLines.Single(y => y.ConnectItem1ID == connectedRepresentationId).RepresentationID;
                     return typeof(PipeRun);
                 }
             }
@@ -423,7 +422,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                 var graphicLine = PipeRuns.Where(x => x.GraphicLines.Any(y => y.ConnectItem2ID == connectedRepresentationId)).ToArray();
                 if (graphicLine.Any())
                 {
-                    elmRepresentationId = graphicLine.First().GraphicLines.Single(y => y.ConnectItem2ID == connectedRepresentationId).ConnectItem2ID;
+                    elmRepresentationId = graphicLine.First().GraphicLines.Single(y => y.ConnectItem2ID == connectedRepresentationId).RepresentationID;
                     return typeof(PipeRun);
                 }
             }
@@ -601,9 +600,9 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                 return new string[] { representationId };
             }
 
-            // This can be null for an unknown direction or id. The foreach below then throws
-            // NullReferenceException.
-            var connections = GetConnectedConnectionsId(representationId, direction);
+            // Null for an unknown direction or id, or a component without connections: nothing is
+            // connected then.
+            var connections = GetConnectedConnectionsId(representationId, direction) ?? new string[0];
 
             var res = new List<string>();
 
@@ -747,7 +746,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
             {
                 // Serializes the runtime type, so a derived instance keeps its own members in the
                 // file.
-                var xs = new XmlSerializer(GetType(), new[] { GetType() });
+                var xs = new XmlSerializer(GetType());
                 // File.Create overwrites any existing data file. A failure partway leaves it
                 // truncated.
                 using (Stream stm = File.Create(destPath))

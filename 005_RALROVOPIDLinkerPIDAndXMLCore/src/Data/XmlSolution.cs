@@ -366,10 +366,10 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 		{
 			using (new WaitCursor())
 			{
-				// This clears IsActive on the previously tracked drawing. _drawingSelectedOld is
-				// advanced only inside DataGridUpdate, and only while the filter is on.
-				if (_drawingSelectedOld != null)
-					_drawingSelectedOld.IsActive = false;
+				// This clears IsActive on the drawing selected until now, whether or not the grid
+				// filter is on.
+				if (DrawingSelected != null)
+					DrawingSelected.IsActive = false;
 				DrawingSelected = drawing;
 				// The drawing must not be null, because IsActive is set on it directly.
 				DrawingSelected.IsActive = true;
@@ -397,10 +397,10 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 					_columnSetSelectedItemOld = ColumnSetSelectedItem;
 					// This clears the columns before the rows are rebuilt. If the type was
 					// deselected, rows are only cleared. Columns are then rebuilt only when a
-					// column set is still selected.
+					// column set and an object type are still selected.
 					GridViewUpdateColumns(true);
 					GridViewUpdateData(ObjectTypeSelectedItem == null);
-					GridViewUpdateColumns(ColumnSetSelectedItem == null);
+					GridViewUpdateColumns(ColumnSetSelectedItem == null || ObjectTypeSelectedItem == null);
 					return;
 				}
 			}
@@ -677,6 +677,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 					AddDrawingCanvas(canv);
 					
 					Logger.Trace($"Set canvas as active");
+					ActiveCanvas = canv;
 				}
 				else
 				{
