@@ -21,7 +21,11 @@ namespace SmartSketchFacade
                 throw new Exception(string.Format("Cannot find file {0}", FileName));
             }
 
+            // An application from an earlier call is closed, and nothing of its document is kept.
+            Application?.Dispose();
             Application = null;
+            Document = null;
+            Sheet = null;
 
             try
             {
@@ -30,7 +34,7 @@ namespace SmartSketchFacade
                 Document = Application.Documents.Open(FileName);
                 try
                 {
-                    // Failure to read the active sheet is swallowed, leaving Sheet unchanged.
+                    // Failure to read the active sheet is swallowed, leaving Sheet null.
                     Sheet = Document.ActiveSheet;
                 }
                 catch
@@ -39,6 +43,10 @@ namespace SmartSketchFacade
             }
             catch
             {
+                // A file that cannot be opened is reported to the caller, and its application closed.
+                Application?.Dispose();
+                Application = null;
+                throw;
             }
         }
 
@@ -63,9 +71,9 @@ namespace SmartSketchFacade
   
                 o.Range(out xMin, out yMin, out xMax, out yMax);
                 
-                // Returns the number of selected objects; the origin and range values read above
-                // are not used.
-                return selectSet.Count;
+                // Returns the selected object's ID; the origin and range values read above are
+                // not used.
+                return (int)o.ID;
             }
             catch
             {

@@ -47,23 +47,23 @@ namespace SmartSketchFacade
                         break;
 
                     case Objects.ObjectType.igLine2d:
-                        Logger.TreeTrace("DrawingObject {0} type is Line2d", i + 1);
+                        Logger.TreeTrace("DrawingObject {0} type is Line2d", i);
                         SmartSketchExt.AddToLine2DList(drawingObjects[i], sheet.GraphicConnectors);
                         break;
 
                     // Points and smart frames are recognised but deliberately not added to any
                     // collection.
                     case Objects.ObjectType.igPoint2d:
-                        Logger.TreeTrace("DrawingObject {0} type is Point2d. Nothing to do", i + 1);
+                        Logger.TreeTrace("DrawingObject {0} type is Point2d. Nothing to do", i);
                         break;
 
                     case Objects.ObjectType.igTextBox:
-                        Logger.TreeTrace("DrawingObject {0} type is TextBox", i + 1);
+                        Logger.TreeTrace("DrawingObject {0} type is TextBox", i);
                         SmartSketchExt.AddToTextBoxList(drawingObjects[i], sheet.GraphicTexts);
                         break;
 
                     case Objects.ObjectType.igSmartFrame2d:
-                        Logger.TreeTrace("DrawingObject {0} type is SmartFrame2d. Nothing to do", i + 1);
+                        Logger.TreeTrace("DrawingObject {0} type is SmartFrame2d. Nothing to do", i);
                         break;
 
                     default:

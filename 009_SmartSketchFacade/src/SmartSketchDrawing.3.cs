@@ -22,10 +22,12 @@ namespace SmartSketchFacade
         {
             Logger.TreeTrace("Get all graphic elements in schema");
             dynamic objects = sheet.SmartSketchSheet.DrawingObjects;
-            // An empty sheet returns before the background is read, so ReadBackgroundInfo never
-            // runs for it.
+            // An empty sheet still has its background read.
             if (objects.Count == 0)
+            {
+                ReadBackgroundInfo(sheet);
                 return true;
+            }
 
             var count = objects.Count;
             // The drawing object collection is indexed from 1 to Count inclusive, so the loop

@@ -16,9 +16,12 @@ namespace SmartSketchFacade
             Logger.TreeTrace(@"Get all graphic elements in schema");
             dynamic eleObjects = sheet.SmartSketchSheet.DrawingObjects;
 
-            // An empty sheet returns here, so ReadBackgroundInfo is not reached in that case.
+            // An empty sheet still has its background read.
             if (eleObjects.Count == 0)
+            {
+                ReadBackgroundInfo(sheet);
                 return true;
+            }
 
             var total = eleObjects.Count;
             // COM collections are 1-based, so the index runs from 1 to Count inclusive. Count is

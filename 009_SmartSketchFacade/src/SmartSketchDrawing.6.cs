@@ -17,10 +17,12 @@ namespace SmartSketchFacade
         {
             Logger.TreeTrace("Get all graphic elements in schema");
             var drawingObjects = sheet.SmartSketchSheet.DrawingObjects;
-            // An empty sheet returns early, so neither progress nor the background read happens
-            // for it.
+            // An empty sheet reports no progress but still has its background read.
             if (drawingObjects.Count == 0)
+            {
+                ReadBackgroundInfo(sheet);
                 return true;
+            }
 
             var drawingObjectsLength = drawingObjects.Count;
 

@@ -89,12 +89,18 @@ namespace SmartSketchFacade
                     }
 
                     // Raises the log depth so messages from the sheet read nest under this sheet;
-                    // it is lowered again on both outcomes of ReadList, but not if ReadList
-                    // throws.
+                    // it is lowered again however ReadList ends.
                     Logger.LogLevel += 1;
                     var gl = new GraphicList(sheet);
-                    var good = gl.ReadList(this);
-                    Logger.LogLevel -= 1;
+                    bool good;
+                    try
+                    {
+                        good = gl.ReadList(this);
+                    }
+                    finally
+                    {
+                        Logger.LogLevel -= 1;
+                    }
                     // A failed sheet aborts the whole read; lists already added stay in
                     // GraphicLists, and the finally block still closes the documents.
                     if (!good) return false;
@@ -107,7 +113,7 @@ namespace SmartSketchFacade
             catch (Exception ex)
             {
                 Logger.Error(ex);
-                OnSendStatus("Error occurs in drawing '" + _fileName + "'. Error message: " + ex.StackTrace, null);
+                OnSendStatus("Error occurs in drawing '" + _fileName + "'. Error message: " + ex.Message, null);
                 return false;
             }
             finally

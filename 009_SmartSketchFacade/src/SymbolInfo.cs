@@ -41,7 +41,7 @@ namespace SmartSketchFacade
 		///     Конструктор
 		/// </summary>
 		public SymbolInfo(Application app, string symbolsDir, string symbolFileName)
-			: this(app, symbolsDir + symbolFileName)
+			: this(app, System.IO.Path.Combine(symbolsDir, symbolFileName))
 		{
 		}
 

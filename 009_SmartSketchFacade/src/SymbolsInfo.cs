@@ -107,10 +107,11 @@ namespace SmartSketchFacade
 			{
 				var shape = new System.Windows.Shapes.Line()
 				{
-					X1 = x1 + (line.P1.X * Math.Cos(angle) - line.P1.Y * Math.Sin(angle)) * scale * mir,
-					Y1 = y1 + (line.P1.X * Math.Sin(angle) + line.P1.Y * Math.Cos(angle)) * scale * mir,
-					X2 = x1 + (line.P2.X * Math.Cos(angle) - line.P2.Y * Math.Sin(angle)) * scale * mir,
-					Y2 = y1 + (line.P2.X * Math.Sin(angle) + line.P2.Y * Math.Cos(angle)) * scale * mir
+					// A mirrored symbol is flipped in X before it is turned.
+					X1 = x1 + (line.P1.X * mir * Math.Cos(angle) - line.P1.Y * Math.Sin(angle)) * scale,
+					Y1 = y1 + (line.P1.X * mir * Math.Sin(angle) + line.P1.Y * Math.Cos(angle)) * scale,
+					X2 = x1 + (line.P2.X * mir * Math.Cos(angle) - line.P2.Y * Math.Sin(angle)) * scale,
+					Y2 = y1 + (line.P2.X * mir * Math.Sin(angle) + line.P2.Y * Math.Cos(angle)) * scale
 				};
 				shapes.Add(shape);
 			}
@@ -135,8 +136,7 @@ namespace SmartSketchFacade
 		/// </exception>
 		public void Process(string SymbolsDir, bool AppVisible = false)
 		{
-			// Symbol files are later located by plain concatenation, so SymbolsDir must end with a
-			// separator.
+			// Symbol files are located under SymbolsDir, with or without a trailing separator.
 			var CatalogIndexFN = System.IO.Path.Combine(SymbolsDir, "CatalogIndex.xml");
 
 			if (!File.Exists(CatalogIndexFN))
@@ -187,7 +187,7 @@ namespace SmartSketchFacade
 
 								// Catalogue entries whose file is absent are skipped without a
 								// message.
-								if (File.Exists(SymbolsDir + symbolFN))
+								if (File.Exists(System.IO.Path.Combine(SymbolsDir, symbolFN)))
 								{
 									SymbolInfo symbol = null;
 									try

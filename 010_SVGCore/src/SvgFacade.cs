@@ -26,8 +26,8 @@ namespace SVGCore
         private List<GraphicText> _symbolTexts;
 
         /// <summary>
-        /// Both identifier attributes are renamed to ModelID; if both are present, adding the
-        /// second ModelID fails as a duplicate key.
+        /// Both identifier attributes are renamed to ModelID; if both are present, SP_ID is the
+        /// one kept.
         /// </summary>
         private void AddAttributesToSvgGroup(SvgGroup g, Dictionary<string, string> attributeDictionary)
         {
@@ -44,7 +44,7 @@ namespace SVGCore
             //установка свойства для интегратора
             if (g.ContainsAttribute("SP_ID"))
             {
-                g.CustomAttributes.Add("ModelID", g.CustomAttributes["SP_ID"]);
+                g.CustomAttributes["ModelID"] = g.CustomAttributes["SP_ID"];
                 g.CustomAttributes.Remove("SP_ID");
             }
         }
@@ -227,7 +227,6 @@ namespace SVGCore
                         {
                             SvgLineSegment lineStart = new SvgLineSegment(oldPoint, temp);
                             boundaryPath.PathData.Add(lineStart);
-                            temp = oldPoint;
                         }
                     }
                     oldPoint = (gl.P2 * 1000).ToInversePointF(SheetHeight);
@@ -291,19 +290,20 @@ namespace SVGCore
                 PathData = new SvgPathSegmentList(),
                 Fill = SvgPaintServer.None
             };
-            double ma = ellipse.MinorRadius;
+            double ma = ellipse.MajorRadius;
             double mi = ellipse.RotationAngle;
             GraphicPoint mp = ellipse.CenterPoint;
-            // Start and end are opposite ends of the ellipse, so the two large arcs together close
-            // it.
-            GraphicPoint start = new GraphicPoint(mp.X - ma * Math.Cos(mi), mp.Y - ellipse.MajorRadius * Math.Sin(mi));
-            GraphicPoint end = new GraphicPoint(mp.X + ma * Math.Cos(mi), mp.Y + ellipse.MajorRadius * Math.Sin(mi));
+            // Start and end are opposite ends of the major axis, so the two large arcs together
+            // close it.
+            GraphicPoint start = new GraphicPoint(mp.X - ma * Math.Cos(mi), mp.Y - ma * Math.Sin(mi));
+            GraphicPoint end = new GraphicPoint(mp.X + ma * Math.Cos(mi), mp.Y + ma * Math.Sin(mi));
             PointF point1 = (start * 1000).ToInversePointF(SheetHeight);
             PointF point2 = (end * 1000).ToInversePointF(SheetHeight);
+            // Mirroring Y turns the axis the other way, so the arcs' rotation is -mi on screen.
 
             SvgMoveToSegment moveToSegment = new SvgMoveToSegment(point1);
-            SvgArcSegment arc1 = new SvgArcSegment(point1, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(mi * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point2);
-            SvgArcSegment arc2 = new SvgArcSegment(point2, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(mi * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point1);
+            SvgArcSegment arc1 = new SvgArcSegment(point1, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(-mi * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point2);
+            SvgArcSegment arc2 = new SvgArcSegment(point2, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(-mi * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point1);
 
             graphicEllipse.PathData.Add(moveToSegment);
             graphicEllipse.PathData.Add(arc1);

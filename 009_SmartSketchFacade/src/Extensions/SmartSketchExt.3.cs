@@ -51,9 +51,9 @@ namespace SmartSketchFacade.Extensions
                     Logger.TreeTrace("GraphicLine: add attributes from AttributeSets");
                     AddAttributes(line, drawingObj);
                     Logger.TreeTrace("Get Visible");
-                    var visible = obj.Visible;
+                    var visible = drawingObj.Visible;
                     Logger.TreeTrace("Get ZOrder");
-                    var zOrder = obj.ZOrder;
+                    var zOrder = drawingObj.ZOrder;
                     line.Add("Visible", visible.ToString());
                     line.Add("ZOrder", zOrder.ToString());
                     AddLinesFromObj(line, drawingObj);

@@ -29,9 +29,12 @@ namespace SmartSketchFacade.Extensions
                 color = ((ColorConstants)(int)obj.LinearStyle.Color).ToSysDrawingColor();
                 Logger.TreeTrace("Connector2D: get LinearStyle.Width");
                 width = obj.LinearStyle.Width;
+                Logger.TreeTrace("GraphicLine: add DashType attribute");
+                gl.DashType = obj.LinearStyle.DashType;
             }
             catch
             {
+                // Without linear style data the dash type stays unset, a solid line.
                 Logger.TreeTrace("Connector2D: no LinearStyle info. Set default values for color (DarkGoldenrod) and width (0.007)");
                 color = Color.DarkGoldenrod;
                 width = 0.007;
@@ -39,10 +42,6 @@ namespace SmartSketchFacade.Extensions
             Logger.TreeTrace("Create GraphicLine object");
             gl.Width = width;
             gl.Color = color;
-            Logger.TreeTrace("GraphicLine: add DashType attribute");
-            // This read sits outside the try, so an object without LinearStyle throws here even
-            // though the defaults were applied above.
-            gl.DashType = obj.LinearStyle.DashType;
             if (pointsCount >= 2)
             {
                 Logger.TreeTrace("VertexCount >= 2. Forming path from points. Get LineString2d");

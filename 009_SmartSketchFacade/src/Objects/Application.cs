@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using NLog;
 
@@ -17,10 +19,15 @@ namespace SmartSketchFacade.Objects
         private static readonly Type SmartSketchType = Type.GetTypeFromProgID("SmartSketch.Application");
         private bool _disposed;
         /// <summary>
-        /// Static, so every instance wraps the same COM application, and disposing or finalizing
-        /// any instance quits it for all of them.
+        /// Static, so every instance wraps the same COM application; disposing or finalizing the
+        /// last live instance quits it.
         /// </summary>
         private static dynamic _app;
+        private static int _instances;
+        /// <summary>
+        /// The "draft" processes that this class started, the only ones Quit kills.
+        /// </summary>
+        private static readonly List<int> StartedDraftIds = new List<int>();
 
         #region Реализация захвата и освобождения неуправляемых ресурсов
 
@@ -81,6 +88,8 @@ namespace SmartSketchFacade.Objects
         /// </summary>
         private void FreeUnmanagedOnDispose()
         {
+            if (Interlocked.Decrement(ref _instances) > 0)
+                return;
             try
             {
                 // Errors are swallowed because this also runs on the finalizer thread, which must
@@ -104,11 +113,13 @@ namespace SmartSketchFacade.Objects
         /// </summary>
         public Application()
         {
+            Interlocked.Increment(ref _instances);
             Thread.Sleep(3000);
 
             // An existing application is reused, but only after the 3-second wait above.
             if (_app != null)
                 return;
+            var runningDraftIds = Process.GetProcessesByName("draft").Select(x => x.Id).ToList();
             try
             {
                 Logger.Trace("Try CreateInstance of 'SmartSketch.Application'");
@@ -139,6 +150,7 @@ namespace SmartSketchFacade.Objects
                     Logger.Trace("Success instance creation");
                 }
             }
+            StartedDraftIds.AddRange(Process.GetProcessesByName("draft").Select(x => x.Id).Except(runningDraftIds));
             Logger.Trace("Sleep 3 sec for SmartSketch internal initialization");
             Thread.Sleep(3000); // позволяем SmartSketch корректно себя инициализировать
         }
@@ -188,9 +200,10 @@ namespace SmartSketchFacade.Objects
             }
             try
             {
-                // Kills every "draft" process, including ones this class did not start.
+                // Kills the "draft" processes this class started, leaving the user's own sessions.
                 foreach (var proc in Process.GetProcessesByName("draft"))
-                    proc.Kill();
+                    if (StartedDraftIds.Remove(proc.Id))
+                        proc.Kill();
             }
             catch
             {
