@@ -110,8 +110,10 @@ namespace RALROVO.PidLinker.Viewer
                     MessageHandler(message);
                 }));
             }
-            catch (Exception)
-            { }
+            catch (Exception exception)
+            {
+                Logger.Error(exception, @"Pipe message handling error");
+            }
         }
 
         /// <summary>
@@ -189,7 +191,8 @@ namespace RALROVO.PidLinker.Viewer
         void Solution_RemoveSvgCanvas(SvgCanvasBase can)
         {
             Logger.Trace(@"Get canvas ZIndex");
-            if (Panel.GetZIndex(can) == GraphicDrawingsMaxZOrder)
+            // The topmost canvas has the index below the counter, which holds the next free value.
+            if (Panel.GetZIndex(can) == GraphicDrawingsMaxZOrder - 1)
             {
                 Logger.Trace(@"Canvas ZIndex = maximum ZIdnex. ZIndex--");
                 GraphicDrawingsMaxZOrder--;

@@ -220,7 +220,7 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 		/// <summary>
 		/// The main grid is disabled during folder selection and InitPath. Because finally also
 		/// runs on the early return, the grid is re-enabled after a cancel too. Errors are shown,
-		/// not rethrown, so callers check OpenedXmlDirName instead.
+		/// not rethrown, and clear OpenedXmlDirName, so callers check OpenedXmlDirName instead.
 		/// </summary>
 		private void TrySelectDirAndReadToSolution()
 		{
@@ -242,6 +242,7 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 				catch (Exception exception)
 				{
 					Logger.Error(exception, "Error in OperationPage.TrySelectDirAndReadToSolution");
+					OpenedXmlDirName = null;
 					MessageBox.Show(exception.Message);
 				}
 				finally
@@ -420,7 +421,7 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 		private void SchemaViewOnlyRemoveSvgCanvas(SvgCanvasBase can)
 		{
 			Logger.Trace("Get canvas ZIndex");
-			if (Panel.GetZIndex(can) == GraphicDrawingsMaxZOrder)
+			if (Panel.GetZIndex(can) == GraphicDrawingsMaxZOrder - 1)
 			{
 				Logger.Trace("Canvas ZIndex = maximum ZIdnex. ZIndex--");
 				GraphicDrawingsMaxZOrder--;
@@ -615,8 +616,8 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 				Logger.Trace("Clear user control DbToXml: set default values");
 				FolderName = "";
 				RezMess = "";
-				_isGetData = true;
-				_isGetSchema = true;
+				IsGetData = true;
+				IsGetSchema = true;
 				MWindow.DBToXMLPage.GridDbConn.Visibility = Visibility.Visible;
 				MWindow.DBToXMLPage.GridSaveInXml.Visibility = Visibility.Hidden;
 			}
@@ -985,8 +986,9 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 			}
 		}
 		/// <summary>
-		/// The conversion runs synchronously on the UI thread. The (null, null) call clears both
-		/// message boxes before the start line is written.
+		/// The conversion runs in the background and reports through the messages; a missing data
+		/// folder is shown here. The (null, null) call clears both message boxes before the start
+		/// line is written.
 		/// </summary>
 		internal void SaveSvgButton_Click(object sender, RoutedEventArgs e)
 		{
@@ -1093,7 +1095,7 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 		private void VisualizerRemoveSvgCanvas(SvgCanvasBase can)
 		{
 			Logger.Trace("Get canvas ZIndex");
-			if (Panel.GetZIndex(can) == _graphicDrawingsMaxZOrder)
+			if (Panel.GetZIndex(can) == _graphicDrawingsMaxZOrder - 1)
 			{
 				Logger.Trace("Canvas ZIndex = maximum ZIdnex. ZIndex--");
 				_graphicDrawingsMaxZOrder--;
