@@ -12,7 +12,7 @@ namespace PIDLinker.Tests
     {
         [Theory]
         [InlineData("008_RALROVOPIDLinkerPIDAndXML", "RALROVO.PIDLinker.PIDAndXML")]
-        [InlineData("007_RALROVOPidLinkerViewer", "RALROVO.PidLinker.Viewer")]
+        [InlineData("RALROVO.PidLinker.Viewer", "RALROVO.PidLinker.Viewer")]
         public void StartupUri_NamesAPageThatTheProgramCompiled(string folder, string assemblyName)
         {
             // tests/PIDLinker.Tests/bin/<configuration>/<framework>/
