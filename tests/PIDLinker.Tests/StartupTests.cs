@@ -11,7 +11,7 @@ namespace PIDLinker.Tests
     public class StartupTests
     {
         [Theory]
-        [InlineData("008_RALROVOPIDLinkerPIDAndXML", "RALROVO.PIDLinker.PIDAndXML")]
+        [InlineData("RALROVO.PIDLinker.PIDAndXML", "RALROVO.PIDLinker.PIDAndXML")]
         [InlineData("RALROVO.PidLinker.Viewer", "RALROVO.PidLinker.Viewer")]
         public void StartupUri_NamesAPageThatTheProgramCompiled(string folder, string assemblyName)
         {
