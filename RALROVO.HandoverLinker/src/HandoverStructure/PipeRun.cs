@@ -89,9 +89,8 @@ namespace RALROVO.HandoverLinker.HandoverStructure
         { 
             get
             {
-                // Falls back to the parent pipeline's value and caches it; since the parent is
-                // never assigned in the shown code, the run's own value is what is used for
-                // grouping.
+                // Falls back to the parent pipeline's value and caches it; since nothing assigns
+                // the parent, the run's own value is what is used for grouping.
                 if (string.IsNullOrEmpty(_sequenceNumber) && _parentPipeline != null)
                     _sequenceNumber = _parentPipeline.SequenceNumber;
                 return _sequenceNumber;
