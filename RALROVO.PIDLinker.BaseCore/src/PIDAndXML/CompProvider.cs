@@ -208,16 +208,15 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 				Canvas3.deltaY = Canvas2.deltaY = Canvas1.deltaY;
 				Canvas3.Scale = Canvas2.Scale = Canvas1.Scale;
 
-				// Naming is inverted here: cnvOld1 holds schema 2 (Canvas2) and cnvNew2 holds the
-				// copy of schema 1 (Canvas3). Matched entries are removed from cnvOld1, so
-				// whatever remains after the loop exists only in schema 2.
-				var cnvOld1 = Canvas2.Children.OfType<Path>().ToList();
-				var cnvNew2 = Canvas3.Children.OfType<Path>().ToList();
+				// Matched entries are removed from schema2Paths, so whatever remains after the
+				// loop exists only in schema 2.
+				var schema2Paths = Canvas2.Children.OfType<Path>().ToList();
+				var schema1Paths = Canvas3.Children.OfType<Path>().ToList();
 				//Список графики без ИД (линий - возможно добавленные и удаленные)
-				var cnvOldnoSPID1 = cnvOld1.Where(x => string.IsNullOrEmpty(((IGraphicObjectWithSP_ID)x.Tag).SP_ID)).ToList();
+				var schema2PathsWithoutId = schema2Paths.Where(x => string.IsNullOrEmpty(((IGraphicObjectWithSP_ID)x.Tag).SP_ID)).ToList();
 
 				//Перебор графики схемы #2 (добавляем в Canvas3 и проставляем окрас)
-				foreach (var item in cnvNew2)
+				foreach (var item in schema1Paths)
 				{
 					// A shape without an SP_ID can only be matched by geometry; the first
 					// geometric match wins and is consumed.
@@ -226,9 +225,9 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 						// Если не задан СПИД (линии, некоторые барды)
 						Path add = null;
 						//пробуем найти новую / удаленную линию
-						foreach (var child in cnvOldnoSPID1)
+						foreach (var child in schema2PathsWithoutId)
 						{
-							// A matched shape is taken out of cnvOldnoSPID1 too, so two identical
+							// A matched shape is taken out of schema2PathsWithoutId too, so two identical
 							// unnamed shapes in schema 1 cannot both match the same schema 2 shape.
 							if (item.IsPathGraphicTheSame(child))
 							{
@@ -240,8 +239,8 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 						if (add != null)
 						{
 							item.SetPathColor(BaseBrush);
-							cnvOld1.Remove(add);
-							cnvOldnoSPID1.Remove(add);
+							schema2Paths.Remove(add);
+							schema2PathsWithoutId.Remove(add);
 						}
 						else
 						{
@@ -252,7 +251,7 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 					{// если есть ИД ищем его в Canvas2
 						// Same SP_ID but no matching geometry means the element moved or changed
 						// shape, coloured with Schema1GraphicBrush rather than as absent.
-						var existsById = cnvOld1.Where(x => x.IsPathIdTheSame(item)).ToList();
+						var existsById = schema2Paths.Where(x => x.IsPathIdTheSame(item)).ToList();
 						if (!existsById.Any())
 						{
 							item.SetPathColor(Schema1IdBrush);
@@ -273,7 +272,7 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 							if (mark != null)
 							{
 								item.SetPathColor(BaseBrush);
-								cnvOld1.Remove(mark);
+								schema2Paths.Remove(mark);
 							}
 							else
 							{
@@ -284,7 +283,7 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 				}
 
                 //добавляем в Canvas3 оставшуюся графику Схемы 2, не найденную в Схеме 1
-                foreach (var child in cnvOld1)
+                foreach (var child in schema2Paths)
                 {
                     // Leftover schema 2 shapes are cloned into Canvas3 so both drawings are shown
                     // together; originals stay in Canvas2.
@@ -297,7 +296,7 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
                     else
                     {
                         //Цвет зависит от того, есть ли в Схеме 1 элемент с таким ИД
-                        var existsById = cnvNew2.Any(x => x.Uid != "2" && x.IsPathIdTheSame(child));
+                        var existsById = schema1Paths.Any(x => x.Uid != "2" && x.IsPathIdTheSame(child));
                         var path = child.Clone();
                         path.Uid = "2";
                         Canvas3.Children.Add(path);
@@ -306,13 +305,13 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
                 }
 
                 //TextBlock
-                var textCnv1 = Canvas2.Children.OfType<TextBlock>().ToList();
-				var textCnv2 = Canvas3.Children.OfType<TextBlock>().ToList();
-				foreach (var text in textCnv2)
+                var schema2Texts = Canvas2.Children.OfType<TextBlock>().ToList();
+				var schema1Texts = Canvas3.Children.OfType<TextBlock>().ToList();
+				foreach (var text in schema1Texts)
 				{
 					// Text is matched one to one: a matched schema 2 text is removed so it cannot
 					// pair with a second schema 1 text.
-					var existsElement = textCnv1.FirstOrDefault(x => x.IsTextBlockTheSame(text));
+					var existsElement = schema2Texts.FirstOrDefault(x => x.IsTextBlockTheSame(text));
 					if (existsElement == null)
 					{
 						text.Foreground = Schema1IdBrush;
@@ -320,10 +319,10 @@ namespace RALROVO.PIDLinker.BaseCore.PIDAndXML
 					}
 
 					text.Foreground = BaseBrush;
-					textCnv1.Remove(existsElement);
+					schema2Texts.Remove(existsElement);
 				}
 
-				foreach (var text in textCnv1)
+				foreach (var text in schema2Texts)
 				{
 					var newText = text.Clone();
 					newText.Foreground = Schema2IdBrush;
