@@ -59,22 +59,22 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
         /// <summary>
         ///     Положение мышки при старте перемещения
         /// </summary>
-        private System.Windows.Point _mousePosStart;
+        private Point _mousePosStart;
 
         /// <summary>
         ///     Признак перемещения канвы
         /// </summary>
         private bool _isCanvasMoving;
 
-        protected static System.Collections.Generic.Dictionary<string, System.Windows.Point> CoordinateCorrections;
+        protected static Dictionary<string, Point> CoordinateCorrections;
 
-        protected static System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<FrameworkElement>> DrawingShapes;
+        protected static Dictionary<string, List<FrameworkElement>> DrawingShapes;
 
-        protected static System.Collections.Generic.Dictionary<string, System.Windows.Point> DrawingBounds;
+        protected static Dictionary<string, Point> DrawingBounds;
 
-        protected static System.Collections.Generic.List<Shape> ResultShapes;
+        protected static List<Shape> ResultShapes;
 
-        protected static System.Collections.Generic.List<string> ResultReprIds;
+        protected static List<string> ResultReprIds;
 
         protected static XmlSolutionBase SolBase { get; set; }
 
@@ -174,17 +174,17 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
                 // segments are rescaled here.
                 foreach (var pf in ((PathGeometry)path.Data).Figures)
                 {
-                    pf.StartPoint = new System.Windows.Point(pf.StartPoint.X * change, pf.StartPoint.Y * change);
+                    pf.StartPoint = new Point(pf.StartPoint.X * change, pf.StartPoint.Y * change);
                     foreach (var seg in pf.Segments)
                     {
                         if (seg is LineSegment line)
                         {
-                            line.Point = new System.Windows.Point(line.Point.X * change, line.Point.Y * change);
+                            line.Point = new Point(line.Point.X * change, line.Point.Y * change);
                         }
                         else if (seg is ArcSegment arc)
                         {
-                            arc.Point = new System.Windows.Point(arc.Point.X * change, arc.Point.Y * change);
-                            arc.Size = new System.Windows.Size(arc.Size.Width * change, arc.Size.Height * change);
+                            arc.Point = new Point(arc.Point.X * change, arc.Point.Y * change);
+                            arc.Size = new Size(arc.Size.Width * change, arc.Size.Height * change);
                         }
                     }
                 }
@@ -280,7 +280,7 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
             }
         }
 
-        private bool IsMouseMoved(System.Windows.Point pos)
+        private bool IsMouseMoved(Point pos)
         {
             // A start of (0,0) means no press was recorded, because only the move button sets it.
             // This counts as moved, so no selection is made.
@@ -361,8 +361,7 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
             _hitTestShape = result.VisualHit as Shape;
             if (_hitTestShape != null)
             {
-                bool isCtrlClic;
-                isCtrlClic = (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl));
+                bool isCtrlClic = Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl);
                 ShapeClick?.Invoke(_hitTestShape, isCtrlClic);
             }
             // Stop after the first result, so ShapeClick fires at most once per radius and the
@@ -531,20 +530,20 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
         /// <summary>
         ///     Выбранные элементы
         /// </summary>
-        public System.Collections.Generic.List<string> SelectedElementIds { get; protected set; }
+        public List<string> SelectedElementIds { get; protected set; }
 
         /// <summary>
         ///     Меняет выбор элементов на канве
         /// </summary>
         protected internal void ChangeSelection(IGraphicObjectWithSP_ID solSelectedSPIDOld, IGraphicObjectWithSP_ID solSelectedSPIDNew)
         {
-            System.Collections.Generic.List<IGraphicObjectWithSP_ID> objSolSelectedSPIDNew = new System.Collections.Generic.List<IGraphicObjectWithSP_ID>();
+            List<IGraphicObjectWithSP_ID> objSolSelectedSPIDNew = new List<IGraphicObjectWithSP_ID>();
             if (solSelectedSPIDNew != null)
             {
                 objSolSelectedSPIDNew.Add(solSelectedSPIDNew);
             }
 
-            System.Collections.Generic.List<IGraphicObjectWithSP_ID> objSolSelectedSPIDOld = new System.Collections.Generic.List<IGraphicObjectWithSP_ID>();
+            List<IGraphicObjectWithSP_ID> objSolSelectedSPIDOld = new List<IGraphicObjectWithSP_ID>();
             if (solSelectedSPIDOld != null)
             {
                 objSolSelectedSPIDOld.Add(solSelectedSPIDOld);
@@ -553,10 +552,10 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
             ChangeSelection(objSolSelectedSPIDOld, objSolSelectedSPIDNew);
         }
 
-        protected internal void ChangeSelection(System.Collections.Generic.List<IGraphicObjectWithSP_ID> solSelectedSPIDOld, System.Collections.Generic.List<IGraphicObjectWithSP_ID> solSelectedSPIDNew)
+        protected internal void ChangeSelection(List<IGraphicObjectWithSP_ID> solSelectedSPIDOld, List<IGraphicObjectWithSP_ID> solSelectedSPIDNew)
         {
-            var objSolSelectedSpidNew = new System.Collections.Generic.List<string>();
-            var objSolSelectedSpidOld = new System.Collections.Generic.List<string>();
+            var objSolSelectedSpidNew = new List<string>();
+            var objSolSelectedSpidOld = new List<string>();
 
             if (solSelectedSPIDNew != null)
             {
@@ -626,7 +625,7 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
 
                     p.StrokeThickness =
                         p.StrokeThickness * SolBase.SelectionSettings.ThicknessMultiple;
-                    p.Effect = (Effect)SolBase.SelectionSettings.Effect;
+                    p.Effect = SolBase.SelectionSettings.Effect;
                 }
             }
         }
@@ -781,7 +780,7 @@ namespace RALROVO.PIDLinker.BaseCore.CustomControls
                     //Получение глубины
                     if (element.ZOrder != 0)
                     {
-                        textBlock.SetValue(Panel.ZIndexProperty, (int)element.ZOrder);
+                        textBlock.SetValue(Panel.ZIndexProperty, element.ZOrder);
                     }
                 }
             }

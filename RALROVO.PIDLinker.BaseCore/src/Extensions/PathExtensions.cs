@@ -218,7 +218,7 @@ namespace RALROVO.PIDLinker.BaseCore.Extensions
             return Math.Abs(p1.X - p2.X) < TOLERANCE && Math.Abs(p1.Y - p2.Y) < TOLERANCE;
         }
 
-        public static void SetPathColor(this Path path, System.Windows.Media.Brush brush)
+        public static void SetPathColor(this Path path, Brush brush)
         {
             path.Stroke = brush;
             if (path.Tag is IGraphicObjectWithSP_ID tag)
@@ -259,7 +259,7 @@ namespace RALROVO.PIDLinker.BaseCore.Extensions
                 return null;
             }
 
-            objectClone.Data = ((PathGeometry)dataClone.Clone()) as Geometry;
+            objectClone.Data = dataClone.Clone();
 
             return objectClone;
         }

@@ -180,7 +180,7 @@ namespace RALROVO.PIDLinker.BaseCore.ViewModels
 
         public void ColorRectangleMouseDown(object sender)
         {
-            System.Windows.Media.Color selectedColor = new System.Windows.Media.Color();
+            Color selectedColor = new Color();
             // The command parameter must be one of the four preference keys as a string; any other
             // value, or a non-string, returns without opening the picker.
             string selectedPref = sender as string;
