@@ -72,7 +72,7 @@ namespace RALROVO.PIDLinker.Common.GraphicElements
                 .OrderBy(ver => int.Parse(ver["orderindex"]))
                 .ToArray();
 
-            if (vertices .Any())
+            if (vertices.Any())
             {
                 var points = new List<GraphicPoint>();
                 foreach (var vertex in vertices)
