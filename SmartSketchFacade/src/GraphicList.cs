@@ -25,9 +25,9 @@ namespace SmartSketchFacade
             SmartSketchSheet = sheet;
             // The sheet is late-bound through dynamic, so a missing SheetSetup, SheetWidth,
             // SheetHeight or Name member fails only at run time, here in the constructor.
-            SheetWidth = ((dynamic)SmartSketchSheet).SheetSetup.SheetWidth;
-            SheetHeight = ((dynamic)SmartSketchSheet).SheetSetup.SheetHeight;
-            SheetName = ((dynamic)SmartSketchSheet).Name;
+            SheetWidth = SmartSketchSheet.SheetSetup.SheetWidth;
+            SheetHeight = SmartSketchSheet.SheetSetup.SheetHeight;
+            SheetName = SmartSketchSheet.Name;
         }
 
         /// <summary>

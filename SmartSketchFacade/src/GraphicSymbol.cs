@@ -169,7 +169,7 @@ namespace SmartSketchFacade
 						Logger.TreeTrace("Convert SmartSketch.Boundary2d to .Net Boundary2d");
 						Boundary2d boundary = new Boundary2d(val: drawingObject);
 						Logger.TreeTrace("Add to collection");
-						Boundaries.Add((IGraphicBoundary)boundary);
+						Boundaries.Add(boundary);
 						break;
 					case ObjectType.igTextBox:
 						Logger.TreeTrace("DrawingObject {0} type is TextBox", i + 1);

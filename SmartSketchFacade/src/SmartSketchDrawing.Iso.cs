@@ -62,18 +62,18 @@ namespace SmartSketchFacade
                         SmartSketchExt.AddToLine2DList(objects[objNum], sheet.GraphicConnectors);
                         break;
                     default:
-                        var sb = "Not implemented DrawingObject. Try to get its type => ";
+                        var message = "Not implemented DrawingObject. Try to get its type => ";
                         // If the type name cannot be produced, the log entry still gets a fixed
                         // suffix.
                         try
                         {
-                            sb += type.ToString();
+                            message += type.ToString();
                         }
                         catch
                         {
-                            sb += "didn't find";
+                            message += "didn't find";
                         }
-                        Logger.TreeDebug(sb);
+                        Logger.TreeDebug(message);
                         break;
                 }
             }

@@ -75,17 +75,17 @@ namespace SmartSketchFacade
                     default:
                         // Points are handled above; every other kind not listed is only logged and
                         // added to neither list.
-                        string std = "Not implemented DrawingObject. Try to get its type => ";
+                        string message = "Not implemented DrawingObject. Try to get its type => ";
                         try
                         {
-                            std += type.ToString();
+                            message += type.ToString();
                         }
                         catch
                         {
-                            std += "didn't find";
+                            message += "didn't find";
                         }
 
-                        Logger.TreeDebug(std);
+                        Logger.TreeDebug(message);
 
                         break;
                 }

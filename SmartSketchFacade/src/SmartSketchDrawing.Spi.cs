@@ -91,8 +91,7 @@ namespace SmartSketchFacade
                 }
             }
 
-            // The background is read only after every object has been sorted, and only when the
-            // sheet has at least one object.
+            // The background is read only after every object has been sorted.
             ReadBackgroundInfo(sheet);
             return true;
         }

@@ -122,9 +122,9 @@ namespace SmartSketchFacade
                     // underscores, so "Line No" is stored as "Line_No". When two attributes map to
                     // the same key, the first one read wins.
                     if (!ExcludeAttrs.Contains(name) && 
-                        !attributes.ContainsKey(((string)attribute.Name).Replace(' ', '_')))
+                        !attributes.ContainsKey(name.Replace(' ', '_')))
                     {
-                        attributes.Add(((string)attribute.Name).Replace(' ', '_'), attribute.Value.ToString());
+                        attributes.Add(name.Replace(' ', '_'), attribute.Value.ToString());
                     }
                         
                 }
@@ -211,9 +211,9 @@ namespace SmartSketchFacade
                     var name = (string)attribute.Name;
 
                     if (!ExcludeAttrs.Contains(name) &&
-                        !attributes.ContainsKey(((string)attribute.Name).Replace(' ', '_')))
+                        !attributes.ContainsKey(name.Replace(' ', '_')))
                     {
-                        attributes.Add(((string)attribute.Name).Replace(' ', '_'), attribute.Value.ToString());
+                        attributes.Add(name.Replace(' ', '_'), attribute.Value.ToString());
                     }
                 }
             }

@@ -1,7 +1,6 @@
 using RALROVO.PIDLinker.Common.GraphicElements;
 using SmartSketchFacade.Objects;
 using System;
-using System.CodeDom;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -23,7 +22,7 @@ namespace SmartSketchFacade.Extensions
 			var radY = obj.Radius;
 			// A full sweep of 2π marks a closed circle.
 			double angle = 2 * Math.PI;
-			GraphicEllipse obj_c = new GraphicEllipse(dX, dY, radY, radX, angle);
+			GraphicEllipse circle = new GraphicEllipse(dX, dY, radY, radX, angle);
 			for (int i = 0; i < obj.AttributeSets.Count; i++)
 			{
 				// AttributeSets and their items are indexed from 1, so loop counters are offset by
@@ -31,21 +30,21 @@ namespace SmartSketchFacade.Extensions
 				for (int j = 0; j < obj.AttributeSets[i + 1].Count; j++)
 				{
 					var att = obj.AttributeSets[i + 1][j + 1];
-					if (!ExcludeAttrs.Contains(((string)att.Name)))
+					if (!ExcludeAttrs.Contains((string)att.Name))
 					{
 						// Spaces in attribute names become underscores.
-						obj_c.Add(att.Name.Replace(' ', '_'), (att.Value.ToString()));
+						circle.Add(att.Name.Replace(' ', '_'), att.Value.ToString());
 					}
 				}
 			}
-			var _visible = obj.Visible;
-			var _lweight = obj.ZOrder;
-			var _thickness = obj.LinearStyle.Width;
-			obj_c.Add("Visible", _visible.ToString());
-			obj_c.Add("ZOrder", _lweight.ToString());
-			obj_c.Width = _thickness;
-			obj_c.Color = ((ColorConstants)(int)obj.LinearStyle.Color).ToSysDrawingColor();
-			coll.Add(obj_c);
+			var visible = obj.Visible;
+			var zOrder = obj.ZOrder;
+			var width = obj.LinearStyle.Width;
+			circle.Add("Visible", visible.ToString());
+			circle.Add("ZOrder", zOrder.ToString());
+			circle.Width = width;
+			circle.Color = ((ColorConstants)(int)obj.LinearStyle.Color).ToSysDrawingColor();
+			coll.Add(circle);
 		}
 	}
 }

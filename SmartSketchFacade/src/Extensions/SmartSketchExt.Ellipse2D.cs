@@ -8,20 +8,20 @@ namespace SmartSketchFacade.Extensions
 {
     static partial class SmartSketchExt
     {
-        internal static void AddToEllipse2DList (dynamic obj, List<GraphicEllipse> coll)
+        internal static void AddToEllipse2DList(dynamic obj, List<GraphicEllipse> coll)
         {
             Logger.LogLevel = _logLevel;
             double x = 0;
             double y = 0;
 
             obj.GetCenterPoint(ref x, ref y);
-            var R_major = obj.MajorRadius;
-            var R_minor = obj.MinorRadius;
+            var majorRadius = obj.MajorRadius;
+            var minorRadius = obj.MinorRadius;
             var rotAngle = obj.RotationAngle;
 
             // Radii go to the constructor minor first, then major, so the order of these two
             // arguments must match GraphicEllipse's signature.
-            GraphicEllipse ell = new GraphicEllipse(x, y, R_minor, R_major, rotAngle);
+            GraphicEllipse ell = new GraphicEllipse(x, y, minorRadius, majorRadius, rotAngle);
 
             for (int i = 0; i < obj.AttributeSets.Count; i++)
             {

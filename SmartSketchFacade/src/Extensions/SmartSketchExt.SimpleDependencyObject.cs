@@ -24,10 +24,9 @@ namespace SmartSketchFacade.Extensions
             for (int i = 0; i < drawingObjCount; ++i)
             {
                 Logger.TreeTrace("Get {0} DrawingObject as dynamic object", i+1);
-                dynamic drawingObj;
                 // The collection is indexed from 1, so loop index 0 reads item 1 and the last pass
                 // reads item Count.
-                drawingObj = obj[i + 1];
+                dynamic drawingObj = obj[i + 1];
                 if ((ObjectType)drawingObj.Type == ObjectType.igLineString2d)
                 {
                     Logger.TreeTrace("DrawingObject type is LineString2d. Get its layer");

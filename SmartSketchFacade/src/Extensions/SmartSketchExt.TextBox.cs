@@ -77,27 +77,18 @@ namespace SmartSketchFacade.Extensions
                 WidthLock = (int)textObj.WidthLock == 1
             };
             // When there is no border, the border and justification fields keep their defaults.
-            GraphicText graphicText1;
-            if (!textObj.Border)
+            if (textObj.Border)
             {
-                graphicText1 = graphicText;
+                graphicText.Border = textObj.Border;
+                graphicText.BorderLineColor = ((ColorConstants)textObj.BorderLineColor).ToSysDrawingColor();
+                graphicText.BorderLineWidth = textObj.BorderLineWidth;
+                graphicText.BorderType = (TextBorderType)(int)textObj.BorderType;
+                graphicText.BorderHeight = textObj.Height;
+                graphicText.BorderWidth = textObj.Width;
+                graphicText.VerticalJustification = (VerticalJustificationType)(int)textObj.VerticalJustification;
+                graphicText.HorizontalJustification = (HorizontalJustificationType)(int)textObj.HorizontalJustification;
             }
-            else
-            {
-                // Both names refer to the same instance, so the border fields are set on the
-                // object built above.
-                GraphicText graphicText2 = graphicText;
-                graphicText2.Border = textObj.Border;
-                graphicText2.BorderLineColor = ((ColorConstants)textObj.BorderLineColor).ToSysDrawingColor();
-                graphicText2.BorderLineWidth = textObj.BorderLineWidth;
-                graphicText2.BorderType = (TextBorderType)(int)textObj.BorderType;
-                graphicText2.BorderHeight = textObj.Height;
-                graphicText2.BorderWidth = textObj.Width;
-                graphicText2.VerticalJustification = (VerticalJustificationType)(int)textObj.VerticalJustification;
-                graphicText2.HorizontalJustification = (HorizontalJustificationType)(int)textObj.HorizontalJustification;
-                graphicText1 = graphicText2;
-            }
-            coll.Add(graphicText1);
+            coll.Add(graphicText);
         }
 	}
 }

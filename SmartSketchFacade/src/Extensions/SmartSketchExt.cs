@@ -26,7 +26,7 @@ namespace SmartSketchFacade.Extensions
             GraphicLine gl = new GraphicLine();
             Logger.TreeTrace("GraphicLine: add attributes from AttributeSets");
             // Добавляем свойства элемента
-            SmartSketchDrawingHelper.AddAttributesFromSymbol(((GeometryStyle)gl).Attributes, obj);
+            SmartSketchDrawingHelper.AddAttributesFromSymbol(gl.Attributes, obj);
             // свойства Connector2D
             Logger.TreeTrace("Connector2D: get Visible");
             var vis = obj.Visible;

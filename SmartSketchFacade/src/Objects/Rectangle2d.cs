@@ -22,10 +22,10 @@ namespace SmartSketchFacade.Objects
             _rectangle2d.Range(ref xmin, ref ymin, ref xmax, ref ymax);
             // Coordinates are narrowed from double to float, so large or very precise values lose
             // digits.
-            XMin = (float)(xmin);
-            XMax = (float)(xmax);
-            YMin = (float)(ymin);
-            YMax = (float)(ymax);
+            XMin = (float)xmin;
+            XMax = (float)xmax;
+            YMin = (float)ymin;
+            YMax = (float)ymax;
         }
 
         public float XMin { get; }
