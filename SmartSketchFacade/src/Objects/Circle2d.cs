@@ -34,11 +34,11 @@ namespace SmartSketchFacade.Objects
         /// </summary>
         public static explicit operator GraphicCircle(Circle2d obj)
         {
-            var temp = obj.Style;              
+            var style = obj.Style;              
             return new GraphicCircle(obj.GetCenterPoint(), obj.Radius)
             {
-                Color = temp.LinearColor.ToSysDrawingColor(),
-                Width= temp.Width
+                Color = style.LinearColor.ToSysDrawingColor(),
+                Width= style.Width
             };
         }
     }
