@@ -290,20 +290,20 @@ namespace SVGCore
                 PathData = new SvgPathSegmentList(),
                 Fill = SvgPaintServer.None
             };
-            double ma = ellipse.MajorRadius;
-            double mi = ellipse.RotationAngle;
-            GraphicPoint mp = ellipse.CenterPoint;
+            double majorRadius = ellipse.MajorRadius;
+            double angle = ellipse.RotationAngle;
+            GraphicPoint center = ellipse.CenterPoint;
             // Start and end are opposite ends of the major axis, so the two large arcs together
             // close it.
-            GraphicPoint start = new GraphicPoint(mp.X - ma * Math.Cos(mi), mp.Y - ma * Math.Sin(mi));
-            GraphicPoint end = new GraphicPoint(mp.X + ma * Math.Cos(mi), mp.Y + ma * Math.Sin(mi));
+            GraphicPoint start = new GraphicPoint(center.X - majorRadius * Math.Cos(angle), center.Y - majorRadius * Math.Sin(angle));
+            GraphicPoint end = new GraphicPoint(center.X + majorRadius * Math.Cos(angle), center.Y + majorRadius * Math.Sin(angle));
             PointF point1 = (start * 1000).ToInversePointF(SheetHeight);
             PointF point2 = (end * 1000).ToInversePointF(SheetHeight);
-            // Mirroring Y turns the axis the other way, so the arcs' rotation is -mi on screen.
+            // Mirroring Y turns the axis the other way, so the arcs' rotation is -angle on screen.
 
             SvgMoveToSegment moveToSegment = new SvgMoveToSegment(point1);
-            SvgArcSegment arc1 = new SvgArcSegment(point1, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(-mi * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point2);
-            SvgArcSegment arc2 = new SvgArcSegment(point2, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(-mi * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point1);
+            SvgArcSegment arc1 = new SvgArcSegment(point1, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(-angle * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point2);
+            SvgArcSegment arc2 = new SvgArcSegment(point2, (float)ellipse.MajorRadius * 1000f, (float)ellipse.MinorRadius * 1000f, (float)(-angle * 180 / Math.PI), SvgArcSize.Large, SvgArcSweep.Positive, point1);
 
             graphicEllipse.PathData.Add(moveToSegment);
             graphicEllipse.PathData.Add(arc1);
@@ -491,7 +491,7 @@ namespace SVGCore
             }
         }
 
-        private void SformTexts(SvgGroup @group, IGraphicList list)
+        private void SformTexts(SvgGroup group, IGraphicList list)
         {
             Logger.Debug("Sform texts");
             foreach (GraphicText t in list.GraphicTexts)
@@ -508,7 +508,7 @@ namespace SVGCore
                 SvgText svgText = CreateSvgText(t);
                 if (svgText != default) textGroup.Children.Add(svgText);
 
-                @group.Children.Add(textGroup);
+                group.Children.Add(textGroup);
             }
 
             foreach (GraphicText ts in _symbolTexts)
@@ -526,7 +526,7 @@ namespace SVGCore
                 SvgText svgText = CreateSvgText(ts);
                 if (svgText != default) textGroup.Children.Add(svgText);
 
-                @group.Children.Add(textGroup);
+                group.Children.Add(textGroup);
             }
         }
 
