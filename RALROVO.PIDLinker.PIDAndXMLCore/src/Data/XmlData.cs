@@ -787,7 +787,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
             {
                 // Errors are reported through the solution and null is returned, so callers must
                 // handle a null result.
-                sol.ThrowMessWhisOptErr("Не удалось прочитать файл данных:", e);
+                sol.ThrowMessWithOptErr("Не удалось прочитать файл данных:", e);
                 return null;
             }
         }
@@ -1143,7 +1143,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
             {
                 // Any failure stops the load partway. Lists assigned before the failure keep their
                 // new contents and later ones keep their old values.
-                Solution.ThrowMessWhisOptErr("Во время получения объектов произошла ошибка:", error);
+                Solution.ThrowMessWithOptErr("Во время получения объектов произошла ошибка:", error);
             }
         }
 
@@ -1167,10 +1167,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
             {
                 case "PipeRun":
                     {
-                        var items = PipeRuns;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in PipeRuns)
                         {
-                            var x = items[i];
                             // Drawing membership is decided by each object itself, so the grid
                             // shows only that drawing's objects.
                             if (x.BelongsToDrawing(dataGridDrawing))
@@ -1186,10 +1184,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 
                 case "Nozzle":
                     {
-                        var items = Nozzles;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in Nozzles)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();
@@ -1202,10 +1198,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     }
                 case "OPC":
                     {
-                        var items = OPCs;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in OPCs)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();
@@ -1218,10 +1212,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     }
                 case "EquipComponent":
                     {
-                        var items = EquipComponentEquipments;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in EquipComponentEquipments)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();
@@ -1234,10 +1226,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     }
                 case "Exchanger":
                     {
-                        var items = ExchangerEquipments;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in ExchangerEquipments)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();
@@ -1250,10 +1240,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     }
                 case "Mechanical":
                     {
-                        var items = MechanicalEquipments;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in MechanicalEquipments)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();
@@ -1266,10 +1254,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     }
                 case "Vessel":
                     {
-                        var items = VesselEquipments;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in VesselEquipments)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();
@@ -1282,10 +1268,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     }
                 case "Instrument":
                     {
-                        var items = Instruments;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in Instruments)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();
@@ -1298,10 +1282,8 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                     }
                 case "PipingComp":
                     {
-                        var items = PipingComps;
-                        for (int i = 0; i < items.Length; i++)
+                        foreach (var x in PipingComps)
                         {
-                            var x = items[i];
                             if (x.BelongsToDrawing(dataGridDrawing))
                             {
                                 var dr = dt.NewRow();

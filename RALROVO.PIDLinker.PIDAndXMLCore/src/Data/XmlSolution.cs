@@ -174,7 +174,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 		/// </summary>
 		/// <param name="messPref">Error message</param>
 		/// <param name="ex">Exception</param>
-		internal void ThrowMessWhisOptErr(string messPref, Exception ex = null)
+		internal void ThrowMessWithOptErr(string messPref, Exception ex = null)
 		{
 			var mess = messPref;
 			if (ex != null)
@@ -215,7 +215,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 		private void ReadSchemaFromXml()
 		{
 			if (string.IsNullOrEmpty(Dir))
-				ThrowMessWhisOptErr("Didn't init solution. First of all need to set InitPath");
+				ThrowMessWithOptErr("Didn't init solution. First of all need to set InitPath");
 
 			Schema = XmlSchema.ReadSchemaFromXml(this, Dir);
 		}
@@ -226,7 +226,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 		private void ReadDataFromXml()
 		{
 			if (string.IsNullOrEmpty(Dir))
-				ThrowMessWhisOptErr("Didn't init solution. First of all need to set InitPath");
+				ThrowMessWithOptErr("Didn't init solution. First of all need to set InitPath");
 
 			Data=XmlData.ReadDataFromXml(this, Dir);
 		}
@@ -238,7 +238,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 		{
 			Logger.Trace("Init reading column sets from solution");
 			if (string.IsNullOrEmpty(Dir))
-				ThrowMessWhisOptErr("Didn't init solution. First of all need to set InitPath");
+				ThrowMessWithOptErr("Didn't init solution. First of all need to set InitPath");
 
 			ColumnSets = XmlColumnSets.ReadSchemaFromXml(this, Dir);
 		}
@@ -251,7 +251,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 			// Column sets are read first, then the schema, then the data. Each reader gets this
 			// solution and Dir.
 			if (string.IsNullOrEmpty(Dir))
-				ThrowMessWhisOptErr("Didn't init solution. First of all need to set InitPath");
+				ThrowMessWithOptErr("Didn't init solution. First of all need to set InitPath");
 
 			ReadColumnSetsFromXml();
 			ReadSchemaFromXml();
@@ -707,7 +707,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 				SelectedSPIDOld = SelectedSPID;
 				// The pipe-run view replaces all open canvases. Exceptions here go to a message
 				// box instead of propagating out of the click handler.
-				var p = RALROVO.PIDLinker.PIDAndXMLCore.CustomControls.SVGCanvas.InitializePipeRun(piperun, this);
+				var p = SVGCanvas.InitializePipeRun(piperun, this);
 				ClearDrawingCanvases();
 				AddDrawingCanvas(p);
 				OnDataGridPipeRunShow();
@@ -843,28 +843,28 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 			if (!_dataGridColums.ContainsKey(kvp))
 			{
 				Logger.Trace($"Didnt't find cached datagrid columns. Init list of entities for selected object type");
-				var ens = GetEntityNames(objType);
+				var entityNames = GetEntityNames(objType);
 
 				Logger.Trace($"Get columns list");
-				var atts = ColumnSets.GetColumns(ens,colSet);
+				var atts = ColumnSets.GetColumns(entityNames,colSet);
 
 				Logger.Trace($"Get entity columns");
-				var iftd = InitEntityColumsForObjectType(objType);
+				var entityColumns = InitEntityColumsForObjectType(objType);
 
 				Logger.Trace($"Filter entity columns by column set columns");
-				var dgcl = new List<DataGridColumn>();
-				foreach (var dataGridColumn in iftd)
+				var columns = new List<DataGridColumn>();
+				foreach (var dataGridColumn in entityColumns)
 				{
 					// SP_ID is always kept, whatever the column set lists. Row context menus and
 					// selection rely on that identifier. Column order follows the entity column
 					// dictionary, not the column set.
 					if (dataGridColumn.Key == "SP_ID" || atts.Contains(dataGridColumn.Key))
-						dgcl.Add(dataGridColumn.Value);
+						columns.Add(dataGridColumn.Value);
 				}
 
-				_dataGridColums.Add(kvp, dgcl);
+				_dataGridColums.Add(kvp, columns);
 
-				return dgcl;
+				return columns;
 			}
 
 			Logger.Trace($"Cached datagrid colums finded");
@@ -897,9 +897,9 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 		#region Send to convert into SVG
 		public event Action<string, string> SvgConvertStatus;
 
-		private void OnSvgConvertStatus(string obj1, string obj2)
+		private void OnSvgConvertStatus(string mess, string mess2)
 		{
-			SvgConvertStatus?.Invoke(obj1, obj2);
+			SvgConvertStatus?.Invoke(mess, mess2);
 		}
 
 		/// <summary>
@@ -976,9 +976,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 			// found.
 			System.Reflection.Assembly dll =  System.Reflection.Assembly.LoadFrom("PIDDBConnect.dll");  
 			var type = dll.GetType("RALROVO.PIDLinker.PidDbConnect.PidDbFactory", true, true);
-			var obj = Activator.CreateInstance(type);
-
-			return (IPidDbFactory)obj;
+			return (IPidDbFactory)Activator.CreateInstance(type);
 		}
 
 		/// <summary>
@@ -992,10 +990,10 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 				// These checks throw inside the try. The catch then wraps them again with a
 				// read-error prefix, so the message is raised twice.
 				if (DAL == null)
-					ThrowMessWhisOptErr("Не установлено подключение к БД. Необходимо предварительно выполнить InitPidSqlServerConnect");
+					ThrowMessWithOptErr("Не установлено подключение к БД. Необходимо предварительно выполнить InitPidSqlServerConnect");
 
 				if (string.IsNullOrEmpty(Dir))
-					ThrowMessWhisOptErr("Didn't init solution. First of all need to set InitPath");
+					ThrowMessWithOptErr("Didn't init solution. First of all need to set InitPath");
 
 
 				// A new data object replaces the current one before the read. If the read fails,
@@ -1007,7 +1005,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 			}
 			catch (Exception ex)
 			{
-				ThrowMessWhisOptErr("Ошибка чтения данных:", ex);
+				ThrowMessWithOptErr("Ошибка чтения данных:", ex);
 			}
 			finally
 			{
@@ -1024,10 +1022,10 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 			{
 				OnMessage("Start export schema to XML");
 				if (DAL == null)
-					ThrowMessWhisOptErr("Не установлено подключение к БД. Необходимо предварительно выполнить InitPidSqlServerConnect");
+					ThrowMessWithOptErr("Не установлено подключение к БД. Необходимо предварительно выполнить InitPidSqlServerConnect");
 
 				if (string.IsNullOrEmpty(Dir))
-					ThrowMessWhisOptErr("Didn't init solution. First of all need to set InitPath");
+					ThrowMessWithOptErr("Didn't init solution. First of all need to set InitPath");
 
 				// The schema is replaced before reading. After a failure, Schema holds the new
 				// partly filled object.
@@ -1038,7 +1036,7 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
 			}
 			catch (Exception ex)
 			{
-				ThrowMessWhisOptErr("Ошибка чтения данных схемы:", ex);
+				ThrowMessWithOptErr("Ошибка чтения данных схемы:", ex);
 			}
 			finally
 			{
