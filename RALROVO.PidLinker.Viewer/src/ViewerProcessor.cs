@@ -105,7 +105,7 @@ namespace RALROVO.PidLinker.Viewer
         {
             try
             {
-                MainWindow.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ContextIdle, new Action(() =>
+                MainWindow.Dispatcher.Invoke(DispatcherPriority.ContextIdle, new Action(() =>
                 {
                     MessageHandler(message);
                 }));
