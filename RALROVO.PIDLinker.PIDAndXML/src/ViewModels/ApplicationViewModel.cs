@@ -1014,21 +1014,21 @@ namespace RALROVO.PIDLinker.PIDAndXML.ViewModels
 		}
 
 		/// <summary>
-		/// A (null, null) call clears both messages. Otherwise obj1, when given, is appended on a
-		/// new line, and obj2 always replaces the second message, even with null. For example,
+		/// A (null, null) call clears both messages. Otherwise mess, when given, is appended on a
+		/// new line, and mess2 always replaces the second message, even with null. For example,
 		/// ("A", null) then ("B", "50%") leaves "A\nB" and "50%".
 		/// </summary>
-		private void Sol_SVGConvertStatus(string obj1, string obj2)
+		private void Sol_SVGConvertStatus(string mess, string mess2)
 		{
-			if (obj1 == null && obj2 == null)
+			if (mess == null && mess2 == null)
 			{
 				SvgConvertMessage = null;
 				SvgConvertMessage2 = null;
 			}
 
-			if (obj1 != null)
-				SvgConvertMessage = SvgConvertMessage == null ? obj1 : SvgConvertMessage + "\n" + obj1;
-			SvgConvertMessage2 = obj2;
+			if (mess != null)
+				SvgConvertMessage = SvgConvertMessage == null ? mess : SvgConvertMessage + "\n" + mess;
+			SvgConvertMessage2 = mess2;
 		}
 
 		public async void GeneratePidXmlsButton_Click(object sender, RoutedEventArgs routedEventArgs)

@@ -79,15 +79,15 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data.Elements
                           select r;
             // Equipment may have several representations, one per drawing, unlike a piping
             // component's single one.
-            var tmp1 = new List<RepresentationSymbol>(reprs13.Count());
+            var representationSymbols = new List<RepresentationSymbol>(reprs13.Count());
             foreach (var r in reprs13)
             {
                 // Every matching representation must have its sp_id in symbols, otherwise the
                 // indexer throws KeyNotFoundException.
-                tmp1.Add(new RepresentationSymbol(r, symbols[r["sp_id"]]));
+                representationSymbols.Add(new RepresentationSymbol(r, symbols[r["sp_id"]]));
             }
 
-            Symbols = tmp1.ToArray();
+            Symbols = representationSymbols.ToArray();
             #endregion representations 13
             logger.Trace("Init base equipment finished");
         }
