@@ -10,16 +10,14 @@ namespace RALROVO.PIDLinker.PIDAndXML
     /// </summary>
     public partial class MainWindow : MetroWindow
     {
-        private static readonly Logger Logger = NLog.LogManager.GetCurrentClassLogger();
+        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         public MainWindow()
         {
             // InitializeComponent must run first, because it creates the named pages assigned
             // below.
             InitializeComponent();
             Logger.Info("-=== Start PIDLinker solution ===-");
-            var applicationViewModel = new ApplicationViewModel(this)
-            {
-            };
+            var applicationViewModel = new ApplicationViewModel(this);
             DataContext = applicationViewModel;
             // Each page gets the same view model explicitly so all pages share one state object
             // and do not rely on inheriting it from the window.
