@@ -11,14 +11,15 @@ namespace PIDLinker.Tests
     public class StartupTests
     {
         [Theory]
-        [InlineData("RALROVO.PIDLinker.PIDAndXML", "RALROVO.PIDLinker.PIDAndXML")]
-        [InlineData("RALROVO.PidLinker.Viewer", "RALROVO.PidLinker.Viewer")]
-        public void StartupUri_NamesAPageThatTheProgramCompiled(string folder, string assemblyName)
+        // Each program's folder bears the name of its project and assembly.
+        [InlineData("RALROVO.PIDLinker.PIDAndXML")]
+        [InlineData("RALROVO.PidLinker.Viewer")]
+        public void StartupUri_NamesAPageThatTheProgramCompiled(string assemblyName)
         {
             // tests/PIDLinker.Tests/bin/<configuration>/<framework>/
             var outDir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             string root = outDir.Parent.Parent.Parent.Parent.Parent.FullName;
-            string projectDir = Path.Combine(root, folder);
+            string projectDir = Path.Combine(root, assemblyName);
 
             string startupUri = XDocument.Load(Path.Combine(projectDir, "src", "App.xaml")).Root.Attribute("StartupUri").Value;
             // App has no BAML of its own, so WPF resolves the relative StartupUri against the application root.
