@@ -78,8 +78,6 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                 Logger.Error(t.Exception);
                 messAction?.Invoke(t.Exception?.GetBaseException().Message, null);
             }, TaskContinuationOptions.OnlyOnFaulted);
-
-            return;
         }
 
         /// <summary>
@@ -104,13 +102,12 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
                 if (string.IsNullOrEmpty(destPath))
                     Common.ErrorHelper.RaiseErrorWithFullText(new Exception("Didn't init solution. First of all need to set InitPath"), "");
 
-                string svgFilePath = null;
                 var drawingFile = System.IO.Path.Combine(startPath, fullFileName);
 
                 var prefix = RALROVO.PIDLinker.Common.Constants.DrawingBasePathDictionary[graphicType];
                 // Output mirrors the source tree under destPath plus the per-type prefix, e.g.
                 // "a\\x.ssd" becomes destPath\\prefix\\a\\x.svg.
-                svgFilePath = System.IO.Path.ChangeExtension(System.IO.Path.Combine(destPath, prefix, fullFileName), "svg");
+                var svgFilePath = System.IO.Path.ChangeExtension(System.IO.Path.Combine(destPath, prefix, fullFileName), "svg");
 
                 // Existing SVGs are never regenerated; deleting the file is the only way to force
                 // a new conversion.

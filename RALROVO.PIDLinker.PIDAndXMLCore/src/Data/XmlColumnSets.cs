@@ -90,43 +90,43 @@ namespace RALROVO.PIDLinker.PIDAndXMLCore.Data
             {
                 Logger.Debug("Getting columns for object type '{0}'", entityName);
                 Logger.Trace("Get CSEnity");
-                var ent = CSEntities.Where(x => x.Name == entityName).ToArray();
-                if (ent.Length != 1)
+                var entities = CSEntities.Where(x => x.Name == entityName).ToArray();
+                if (entities.Length != 1)
                 {
                     Logger.Error("Cannot find info in column sets for object '{0}'. Check file 'PidColumnSets.xml'", entityName);
                     throw new Exception($"Не найдена информация в файле набора колонок для объекта '{entityName}'. Проверьте файл 'PidColumnSets.xml'");
                 }
-                var enent = ent.First();
-                if (enent.ColumnSets == null)
+                var entity = entities.First();
+                if (entity.ColumnSets == null)
                 {
                     Logger.Error("Cannot find any column set for object '{0}'. Check file 'PidColumnSets.xml'", entityName);
                     throw new Exception($"Не найдено ни одного набора колонок для объекта '{entityName}'. Проверьте файл 'PidColumnSets.xml'");
                 }
                 Logger.Trace("Get Enitiy column set");
-                var cs = enent.ColumnSets.Where(x => x.Name == csName).ToArray();
+                var columnSets = entity.ColumnSets.Where(x => x.Name == csName).ToArray();
                 // Only T_PlantItem falls back to a set named "base" (case-insensitive) when the
                 // requested set is missing; other entities fail.
-                if (!cs.Any() && entityName == "T_PlantItem")
+                if (!columnSets.Any() && entityName == "T_PlantItem")
                 {
                     Logger.Trace("For object 'T_PlantItem' didn't find column set '{0}'. Try find column set 'Base'");
-                    cs = enent.ColumnSets.Where(x => x.Name.ToLower() == "base").ToArray();
+                    columnSets = entity.ColumnSets.Where(x => x.Name.ToLower() == "base").ToArray();
                 }
                 // Exactly one matching set is required; a duplicated set name in the file is an
                 // error.
-                if (!cs.Any() | cs.Length > 1)
+                if (!columnSets.Any() | columnSets.Length > 1)
                 {
                     Logger.Error("Cannot find column set for object '{0}'. Check file 'PidColumnSets.xml'", entityName);
                     throw new Exception($"Не найден набор колонок для объекта '{entityName}'. Проверьте файл 'PidColumnSets.xml'");
                 }
-                var csEntity = cs.First();
+                var columnSet = columnSets.First();
                 Logger.Trace("Get Attributes from selected column set");
-                if (csEntity.CSAttributes == null)
+                if (columnSet.CSAttributes == null)
                 {
                     Logger.Error("Cannot find any attribute for column set '{0}' for object '{1}'. Check file 'PidColumnSets.xml'",
-                        csEntity.Name, entityName);
-                    throw new Exception($"Не найдено ни одного атрибута для набора колонок '{csEntity.Name}' для объекта '{entityName}'. Проверьте файл 'PidColumnSets.xml'");
+                        columnSet.Name, entityName);
+                    throw new Exception($"Не найдено ни одного атрибута для набора колонок '{columnSet.Name}' для объекта '{entityName}'. Проверьте файл 'PidColumnSets.xml'");
                 }
-                foreach (var attr in csEntity.CSAttributes)
+                foreach (var attr in columnSet.CSAttributes)
                 {
                     // Only attributes with Display equal to "T" are shown; columns shared by
                     // several entities appear once, in first-seen order.
